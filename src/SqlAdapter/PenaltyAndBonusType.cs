@@ -1,0 +1,11 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// Penalty and bonus come in pairs for the same container situation.
+    /// </summary>
+    public enum PenaltyAndBonusType
+    {
+        ContainerAroundStationPenalty,
+        ContainerAroundStationBonus
+    }
+}
