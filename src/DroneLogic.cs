@@ -281,7 +281,7 @@ internal class DroneLogic : BasicSpaceObject
                     && ShipBasic.GetCooldownProgress(externalEquipmentList[i].LastUpdate, externalEquipmentList[i].LastUpdate + EquipmentSlot.GetCooldownTime(string.Empty), false) <= MainController.ModuleWorkDelta)
                 {
                     positionForSet = ShipLogic.SetTargetObjectForModule(ref baseTargetShip, ref baseTargetAsteroid, externalEquipmentList, i);
-                    if (StaticValues.GetTargetingTypeByEquipmentName(externalEquipmentList[i].Item.Group) == DistanceTypeOfModuleActive.TargetObject
+                    if (StaticValues.GetTargetingTypeByEquipmentName(externalEquipmentList[i].Item.Group) != ModuleTargetingTypeEnum.Empty
                             || baseTargetShip != null
                             || baseTargetAsteroid != null)
                     {
@@ -318,7 +318,7 @@ internal class DroneLogic : BasicSpaceObject
                 {
                     positionForSet = ShipLogic.SetTargetObjectForModule(ref baseTargetShip, ref baseTargetAsteroid, hightEquipmentList, i);
 
-                    if (StaticValues.GetTargetingTypeByEquipmentName(hightEquipmentList[i].Item.Group) == DistanceTypeOfModuleActive.TargetObject
+                    if (StaticValues.GetTargetingTypeByEquipmentName(hightEquipmentList[i].Item.Group) != ModuleTargetingTypeEnum.Empty
                             || baseTargetShip != null
                             || baseTargetAsteroid != null)
                     {

@@ -1,4 +1,3 @@
-using Excalibur;
 using UnityEngine.UI;
 using SqlAdapter;
 using UnityEngine;

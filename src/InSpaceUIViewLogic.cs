@@ -1,10 +1,8 @@
 using System.Xml.Linq;
 using SqlAdapter;
-using SqlAdapter.PictureDB;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using SampleClassLibrary;
 
 /// <summary>
 /// Script for main panel UI
@@ -170,11 +168,11 @@ class InSpaceUIViewLogic : BaseUIViewLogic
             {
                 // The main in-space panel is hidden during warp, jump rotation and self-destruct;
                 // the fast panel is also hidden during the rescue state.
-                InSpaceUI.gameObject.SetActive(MainDataModel.PlayerShip.Move.WarpingState == WarpDriveState.WarpOff
+                InSpaceUI.gameObject.SetActive(MainDataModel.PlayerShip.Move.WarpingState == WarpingState.WarpOff
                     && !MainDataModel.JumpRotate
                     && MainController.GameState != GameStateEnum.SelfDestruct);
 
-                ViewGlobalController.FastPanelView.gameObject.SetActive(MainDataModel.PlayerShip.Move.WarpingState == WarpDriveState.WarpOff
+                ViewGlobalController.FastPanelView.gameObject.SetActive(MainDataModel.PlayerShip.Move.WarpingState == WarpingState.WarpOff
                     && !MainDataModel.JumpRotate
                     && MainController.GameState != GameStateEnum.SelfDestruct
                     && MainController.GameState != GameStateEnum.LifeSavingOnSpace);

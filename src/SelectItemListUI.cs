@@ -122,7 +122,7 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
     /// Null or empty alert strings keep whatever title and text the last call left, not necessarily
     /// the defaults.
     /// </summary>
-    internal void InitPanel(Action<CommonItem> actionForSend, List<CommonItem> itemsForSelecting, string titleText, string selectButtonText, SpriteTypeEnum spriteType, string itemCountTitle, bool needSkillIgnore, string alertTitleText, string alertText)
+    internal void InitPanel(Action<CommonItem> actionForSend, List<CommonItem> itemsForSelecting, string titleText, string selectButtonText, SpriteTypeEnum spriteType, string itemCountTitle, bool needSkillIgnore, string alertTitleText = null, string alertText = null)
     {
         ViewGlobalController.SetMarkerVisibility(this);
 

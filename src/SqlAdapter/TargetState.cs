@@ -7,6 +7,7 @@ namespace SqlAdapter
     {
         Analysis,
         Targeting,
-        Ready
+        Ready,
+        None
     }
 }

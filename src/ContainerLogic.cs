@@ -1,0 +1,6 @@
+/// <summary>
+/// A container in space.
+/// </summary>
+internal class ContainerLogic : BasicSpaceObject
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of the scene a location shows.
+/// </summary>
+public enum LocationTypeEnum
+{
+    Space
+}

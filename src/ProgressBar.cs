@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A bar that shows a current value out of its maximum, with an optional text.
+/// </summary>
+internal class ProgressBar : MonoBehaviour
+{
+    [SerializeField] private Image _fillImage;
+    [SerializeField] private Text _valueText;
+
+    public void SetNewValue(float max, float current, bool showPercent, bool showValues, string text = "")
+    {
+        _fillImage.fillAmount = max > 0 ? Mathf.Clamp01(current / max) : 0f;
+        if (_valueText == null)
+        {
+            return;
+        }
+        if (!string.IsNullOrEmpty(text))
+        {
+            _valueText.text = text;
+        }
+        else if (showPercent)
+        {
+            _valueText.text = Mathf.RoundToInt(_fillImage.fillAmount * 100) + "%";
+        }
+        else if (showValues)
+        {
+            _valueText.text = Mathf.RoundToInt(current) + "/" + Mathf.RoundToInt(max);
+        }
+        else
+        {
+            _valueText.text = string.Empty;
+        }
+    }
+}

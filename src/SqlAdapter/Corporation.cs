@@ -1,0 +1,10 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A corporation of NPCs.
+    /// </summary>
+    public class Corporation
+    {
+        public string Name;
+    }
+}

@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A running production.
+    /// </summary>
+    public class CurrentProduction
+    {
+    }
+}

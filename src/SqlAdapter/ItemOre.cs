@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// Values of an ore item.
+    /// </summary>
+    public class ItemOre
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// Values of a production scheme item.
+    /// </summary>
+    public class ItemProductionScheme : ItemSkillRequirements
+    {
+    }
+}

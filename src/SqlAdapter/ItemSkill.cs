@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// Values of a skill item.
+    /// </summary>
+    public class ItemSkill : ItemSkillRequirements
+    {
+    }
+}

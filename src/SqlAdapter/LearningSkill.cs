@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A skill being learned.
+    /// </summary>
+    public class LearningSkill
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// Login of the account.
+    /// </summary>
+    public class LoginData
+    {
+        public string Name = string.Empty;
+    }
+}

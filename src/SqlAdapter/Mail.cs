@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A mail.
+    /// </summary>
+    public class Mail
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A market entry.
+    /// </summary>
+    public class Market
+    {
+    }
+}

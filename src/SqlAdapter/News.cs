@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A news entry.
+    /// </summary>
+    public class News
+    {
+    }
+}

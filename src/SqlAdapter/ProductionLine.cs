@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// The production lines of a station.
+    /// </summary>
+    public class ProductionLine
+    {
+    }
+}

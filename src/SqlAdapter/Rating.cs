@@ -1,0 +1,9 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A rating entry.
+    /// </summary>
+    public class Rating
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace SqlAdapter
+{
+    /// <summary>
+    /// A station: its name and position.
+    /// </summary>
+    public class Station
+    {
+        public string StationName;
+        public double X;
+        public double Y;
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Lists of the scanner view.
+/// </summary>
+public enum TypeOfScannerList
+{
+    Asteroids
+}

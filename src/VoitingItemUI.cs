@@ -1,0 +1,30 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A row of the voting list.
+/// </summary>
+internal class VoitingItemUI : MonoBehaviour
+{
+    public Text CountText;
+    public Text CurrentText;
+    public Image LogoImage;
+    public Button ItemButton;
+    [SerializeField] private Image _backgroundImage;
+
+    /// <summary>
+    /// Marks the row the current user voted for.
+    /// </summary>
+    public void SetRatingBackgroundColor(bool isMine)
+    {
+        _backgroundImage.color = isMine ? ColorHelper.FastIconSelectColor_icon : ColorHelper.FastIconUnselectColor_icon;
+    }
+
+    /// <summary>
+    /// Marks a row with votes from others.
+    /// </summary>
+    public void SetRatingBackgroundColorNew(bool hasVotes)
+    {
+        _backgroundImage.color = hasVotes ? ColorHelper.SelectObjectColor : ColorHelper.FastIconUnselectColor_icon;
+    }
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// Stages of a warp jump, in order.
+/// </summary>
+public enum WarpingState
+{
+    WarpOff,
+    Jump1_Start,
+    Jump4_NewJump,
+    Jump7_StartExit
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A wreck in space.
+/// </summary>
+internal class WreckLogic : BasicSpaceObject
+{
+}

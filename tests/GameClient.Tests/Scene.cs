@@ -1,0 +1,65 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace GameClient.Tests
+{
+    /// <summary>
+    /// Builds scene objects in code as loading a scene would: objects, components and their
+    /// serialized fields.
+    /// </summary>
+    internal static class Scene
+    {
+        internal static GameObject Object(string name, Transform parent = null, bool active = true)
+        {
+            var gameObject = new GameObject(name);
+            gameObject.SetActive(active);
+            if (parent != null)
+            {
+                gameObject.transform.SetParent(parent, false);
+            }
+            return gameObject;
+        }
+
+        internal static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component
+        {
+            return Object(name, parent, active).AddComponent<T>();
+        }
+
+        /// <summary>
+        /// A button with its caption, the first Text under it.
+        /// </summary>
+        internal static Button Button(string name, Transform parent)
+        {
+            var button = Add<Button>(name, parent);
+            Add<Text>(name + "Caption", button.transform);
+            return button;
+        }
+
+        /// <summary>
+        /// Sets a serialized field, walking up the base classes.
+        /// </summary>
+        internal static void Set(object component, string field, object value)
+        {
+            for (var type = component.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    info.SetValue(component, value);
+                    return;
+                }
+            }
+            throw new ArgumentException("No field " + field + " on " + component.GetType());
+        }
+
+        internal static void Frames(int count, float deltaTime = 0.1f)
+        {
+            for (var i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame(deltaTime);
+            }
+        }
+    }
+}
