@@ -15,6 +15,15 @@ internal class DockPlatform : MonoBehaviour
     /// </summary>
     internal SqlAdapter.HangarState? CurrentState;
 
+    private void OnEnable()
+    {
+        if (_hangarNumberText == null)
+        {
+            Debug.Log("_hangarNumberText is not set.");
+            enabled = false;
+        }
+    }
+
     /// <summary>
     /// Queues a state; states play in the order added.
     /// </summary>

@@ -1,12 +1,43 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
 /// The start: makes the data source and the server clients and sets them going, and does each
-/// frame what the scripts expect of it.
+/// frame what the scripts expect of it. Its settings are set by the scene: the servers' addresses
+/// ("host:port"), the login name and the number of the character to play.
 /// </summary>
 internal class MainObjectScript : MonoBehaviour
 {
+    [SerializeField] private string _loginServerAddress;
+    [SerializeField] private string _appServerAddress;
+    [SerializeField] private string _loginName;
+    /// <summary>
+    /// Index in the account's character list (0 is the first).
+    /// </summary>
+    [SerializeField] private int _characterNumber;
+
+    [SerializeField] private DockPlatform _yourDockPlatform;
+    [SerializeField] private DockPlatform _leftDockPlatform;
+    [SerializeField] private DockPlatform _rightDockPlatform;
+    [SerializeField] private CreateCharacterUIViewLogic _createCharacterView;
+    [SerializeField] private VotingUI _votingView;
+
+    [SerializeField] private ShipLogic _shipPrefab;
+    [SerializeField] private DroneLogic _dronePrefab;
+    [SerializeField] private WreckLogic _wreckPrefab;
+    [SerializeField] private ContainerLogic _containerPrefab;
+    [SerializeField] private AsteroidLogic _asteroidPrefab;
+    [SerializeField] private StationLogic _stationPrefab;
+
+    private const string RemoveMark = "#remove_#";
+    private GameObject _stationPlace;
+    private ShipBasic _playerShip;
+    private readonly List<DroneLogic> _droneObjects = new List<DroneLogic>();
+    private readonly List<ContainerLogic> _containerObjects = new List<ContainerLogic>();
+    private readonly List<AsteroidLogic> _asteroidObjects = new List<AsteroidLogic>();
+    private readonly List<StationLogic> _stationObjects = new List<StationLogic>();
+
     public static GameObject GlobalInstanceObjects;
     public static List<ShipLogic> ShipObjectList = new List<ShipLogic>();
     public static List<WreckLogic> WreckObjectList = new List<WreckLogic>();
@@ -22,12 +53,253 @@ internal class MainObjectScript : MonoBehaviour
     public static bool ReloadLocation { get; set; }
     public static bool IsUndocking { get; set; }
     public static bool IsNeedDockContainersUpdate { get; set; }
+    /// <summary>
+    /// Set by the login client when the account has no character: the create-character view opens.
+    /// </summary>
+    public static bool IsNeedCreateCharacter { get; set; }
+    /// <summary>
+    /// Set by the login client when the vote list arrived: the voting view redraws.
+    /// </summary>
+    public static bool IsNeedVotingUpdate { get; set; }
+
+    private void OnEnable()
+    {
+        if (_yourDockPlatform == null)
+        {
+            Debug.Log("_yourDockPlatform is not set.");
+            enabled = false;
+        }
+        if (_leftDockPlatform == null)
+        {
+            Debug.Log("_leftDockPlatform is not set.");
+            enabled = false;
+        }
+        if (_rightDockPlatform == null)
+        {
+            Debug.Log("_rightDockPlatform is not set.");
+            enabled = false;
+        }
+        if (_createCharacterView == null)
+        {
+            Debug.Log("_createCharacterView is not set.");
+            enabled = false;
+        }
+        if (_votingView == null)
+        {
+            Debug.Log("_votingView is not set.");
+            enabled = false;
+        }
+        if (!_shipPrefab)
+        {
+            Debug.Log("_shipPrefab is not set.");
+            enabled = false;
+        }
+        if (!_dronePrefab)
+        {
+            Debug.Log("_dronePrefab is not set.");
+            enabled = false;
+        }
+        if (!_wreckPrefab)
+        {
+            Debug.Log("_wreckPrefab is not set.");
+            enabled = false;
+        }
+        if (!_containerPrefab)
+        {
+            Debug.Log("_containerPrefab is not set.");
+            enabled = false;
+        }
+        if (!_asteroidPrefab)
+        {
+            Debug.Log("_asteroidPrefab is not set.");
+            enabled = false;
+        }
+        if (!_stationPrefab)
+        {
+            Debug.Log("_stationPrefab is not set.");
+            enabled = false;
+        }
+    }
+
+    private void Start()
+    {
+        YourDockPlatform = _yourDockPlatform;
+        LeftDockPlatform = _leftDockPlatform;
+        RightDockPlatform = _rightDockPlatform;
+        SqlAdapter.DataSource.Source = new ClientDataSource();
+        MainDataModel.Login.Name = _loginName;
+        MainController.AppServerClient = new netAPP.AppServerClient();
+        MainController.LoginClient = new netAPP.LoginServerClient(_appServerAddress, _characterNumber);
+        MainController.LoginClient.start(_loginServerAddress);
+    }
+
+    private void Update()
+    {
+        UpdateAlerts();
+        UpdateLoginViews();
+        UpdateLocationObjects();
+        Hits.UpdateHitList();
+    }
 
     /// <summary>
-    /// Quits the game.
+    /// While no alert is shown, shows the first queued alert in the alert view.
+    /// </summary>
+    private void UpdateAlerts()
+    {
+        if (MainController.AlertViewState || MainController.AlertList.Count == 0 || !ViewGlobalController.AlertView)
+        {
+            return;
+        }
+        var alertData = MainController.AlertList[0];
+        MainController.AlertList.RemoveAt(0);
+        MainController.AlertViewState = true;
+        // Shown first, so that its OnEnable has found the button captions that InitAlert fills.
+        ViewGlobalController.AlertView.SetActive(true);
+        ((AlertUI)ViewGlobalController.AlertView).InitAlert(alertData);
+    }
+
+    /// <summary>
+    /// The view work that the login client's answers ask for.
+    /// </summary>
+    private void UpdateLoginViews()
+    {
+        if (IsNeedCreateCharacter)
+        {
+            IsNeedCreateCharacter = false;
+            ViewGlobalController.CloseCurrentAndOpenNewUI(ViewGlobalController.CurrentView, _createCharacterView);
+            _createCharacterView.SetDefaultInit(true);
+        }
+        if (IsNeedVotingUpdate)
+        {
+            IsNeedVotingUpdate = false;
+            _votingView.NeedUpdate = true;
+        }
+    }
+
+    /// <summary>
+    /// Makes the scene objects for what the model holds, under GlobalInstanceObjects: the
+    /// player's ship once CreatePlayerShip is set, the other ships, drones, wrecks, containers,
+    /// asteroids and the station. Data marked "#remove_#" leaves the model, and an object whose
+    /// data the model no longer holds is destroyed. A reset of the instance builds them all anew.
+    /// </summary>
+    private void UpdateLocationObjects()
+    {
+        if (MainPlayerController.NeedResetInstans)
+        {
+            MainPlayerController.NeedResetInstans = false;
+            MainPlayerController.CurrentSelectedSpaceObject = null;
+            if (GlobalInstanceObjects)
+            {
+                Destroy(GlobalInstanceObjects);
+            }
+            GlobalInstanceObjects = null;
+            ShipObjectList.Clear();
+            WreckObjectList.Clear();
+            _droneObjects.Clear();
+            _containerObjects.Clear();
+            _asteroidObjects.Clear();
+            _stationObjects.Clear();
+        }
+        if (!GlobalInstanceObjects)
+        {
+            GlobalInstanceObjects = new GameObject("GlobalInstanceObjects");
+            // The station's place is the first child, so the station is the first space object
+            // below the root.
+            _stationPlace = new GameObject("StationPlace");
+            _stationPlace.transform.SetParent(GlobalInstanceObjects.transform, false);
+        }
+        if (CreatePlayerShip && MainDataModel.PlayerShip != null)
+        {
+            CreatePlayerShip = false;
+            _playerShip = MainDataModel.PlayerShip;
+        }
+
+        var removed = MainDataModel.Ships.RemoveAll(s => s.CharacterName.Contains(RemoveMark))
+            + MainDataModel.Drones.RemoveAll(d => d.CharacterName != null && d.CharacterName.Contains(RemoveMark))
+            + MainDataModel.Containers.RemoveAll(c => c.CharacterName != null && c.CharacterName.Contains(RemoveMark));
+        if (removed > 0)
+        {
+            // The target panel looks its target up again and clears it if it has gone.
+            TargetUI.NeedUpdateTarget = true;
+        }
+
+        var ships = MainDataModel.Ships.ToList();
+        if (_playerShip != null)
+        {
+            ships.Add(_playerShip);
+        }
+        UpdateObjects(ships, _shipPrefab, ShipObjectList, s => s.ThisShip, (s, ship) =>
+        {
+            s.ThisShip = ship;
+            s.transform.position = new Vector3(ship.CurrentX, ship.CurrentY, 0f);
+        });
+        UpdateObjects(MainDataModel.Drones, _dronePrefab, _droneObjects, d => d.ThisDrone, (d, drone) =>
+        {
+            d.ThisDrone = drone;
+            d.CurrentX = (float)drone.X;
+            d.CurrentY = (float)drone.Y;
+        });
+        UpdateObjects(MainDataModel.Wrecks, _wreckPrefab, WreckObjectList, w => w.ThisObject, (w, wreck) => w.ThisObject = wreck);
+        UpdateObjects(MainDataModel.Containers, _containerPrefab, _containerObjects, c => c.ThisObject, (c, container) => c.ThisObject = container);
+        UpdateObjects(MainDataModel.Asteroids, _asteroidPrefab, _asteroidObjects, a => a.ThisObject, (a, asteroid) => a.ThisObject = asteroid);
+        var stations = new List<SqlAdapter.Station>();
+        if (MainDataModel.CurrentStation != null)
+        {
+            stations.Add(MainDataModel.CurrentStation);
+        }
+        UpdateObjects(stations, _stationPrefab, _stationObjects, s => s.ThisStation, (s, station) =>
+        {
+            s.ThisStation = station;
+            s.transform.SetParent(_stationPlace.transform, false);
+        });
+
+        InstanceObjectList = _stationObjects.Select(s => s.gameObject)
+            .Concat(_droneObjects.Select(d => d.gameObject))
+            .Concat(_containerObjects.Select(c => c.gameObject))
+            .Concat(_asteroidObjects.Select(a => a.gameObject))
+            .ToList();
+    }
+
+    /// <summary>
+    /// Destroys the objects whose data is not in the list and makes, from the prefab, an object
+    /// for each data that has none. Data is matched by reference.
+    /// </summary>
+    private void UpdateObjects<TData, TObject>(List<TData> data, TObject prefab, List<TObject> objects, System.Func<TObject, object> dataOf, System.Action<TObject, TData> setData)
+        where TObject : Component
+    {
+        foreach (var gone in objects.Where(o => !o || !data.Any(d => ReferenceEquals(d, dataOf(o)))).ToList())
+        {
+            if (gone)
+            {
+                Destroy(gone.gameObject);
+            }
+            objects.Remove(gone);
+        }
+        foreach (var item in data.Where(d => !objects.Any(o => ReferenceEquals(d, dataOf(o)))).ToList())
+        {
+            var newObject = Instantiate(prefab);
+            newObject.transform.SetParent(GlobalInstanceObjects.transform, false);
+            // The data is set before the object is shown, so its first Update has it.
+            setData(newObject, item);
+            newObject.gameObject.SetActive(true);
+            objects.Add(newObject);
+        }
+    }
+
+    /// <summary>
+    /// Quits the game: stops both server clients and ends the frame loop.
     /// </summary>
     public static void Exit()
     {
+        if (MainController.LoginClient != null)
+        {
+            MainController.LoginClient.stop();
+            // The app client has a socket to close only once the login client has started it.
+            if (MainController.LoginClient.IsAppClientStarted)
+            {
+                MainController.AppServerClient.stop();
+            }
+        }
         Application.Quit();
     }
 

@@ -19,12 +19,13 @@ internal static class ServerTime
     }
 
     /// <summary>
-    /// Keeps the offset of the server clock, taking the answer as given halfway through the round trip.
+    /// Keeps the offset of the server clock, taking the answer as given when the request was sent:
+    /// the app client reads answers only after its whole handshake (with its pauses) is sent, so
+    /// the time the answer is read says little of when the server gave it.
     /// </summary>
     public static void SetResponse(long serverTicks)
     {
-        var now = DateTime.Now;
-        var localAtAnswer = _requestTime == default(DateTime) ? now : _requestTime + TimeSpan.FromTicks((now - _requestTime).Ticks / 2);
+        var localAtAnswer = _requestTime == default(DateTime) ? DateTime.Now : _requestTime;
         Offset = new DateTime(serverTicks) - localAtAnswer;
     }
 }

@@ -202,18 +202,26 @@ namespace netAPP
                 // The static mutex keeps the command byte, the length and the payload of one
                 // message together on the stream. Without it, frames from concurrent send threads
                 // could interleave. Being static, it is shared by every instance of this class.
+                // It is released even when a write fails: a mutex left held by an ended thread
+                // makes every later send of every instance fail as abandoned.
                 mtx.WaitOne();
-                //отправка одного байта - комманды, отправляемой на сервер
-                output.WriteByte((byte)data.cmd);
-                //сериализованные в json данные становятся байт-массивом и записываются в поток
-                string serilizedata = JsonConvert.SerializeObject(data.data);
-                StreamWriter = Encoding.Unicode.GetBytes(serilizedata);
-                // Writes the byte count of the encoded payload, not the string length. For
-                // example, 10 JSON characters are sent as a length of 20.
-                output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
-                output.Write(StreamWriter, 0, StreamWriter.Length);
-                output.Flush();
-                mtx.ReleaseMutex();
+                try
+                {
+                    //отправка одного байта - комманды, отправляемой на сервер
+                    output.WriteByte((byte)data.cmd);
+                    //сериализованные в json данные становятся байт-массивом и записываются в поток
+                    string serilizedata = JsonConvert.SerializeObject(data.data);
+                    StreamWriter = Encoding.Unicode.GetBytes(serilizedata);
+                    // Writes the byte count of the encoded payload, not the string length. For
+                    // example, 10 JSON characters are sent as a length of 20.
+                    output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
+                    output.Write(StreamWriter, 0, StreamWriter.Length);
+                    output.Flush();
+                }
+                finally
+                {
+                    mtx.ReleaseMutex();
+                }
             }catch(Exception ex)
             {
                 MainObjectScript.ExceptionForLogString = "Client.send.error:" + ex.ToString();
@@ -1002,15 +1010,17 @@ namespace netAPP
 
                     case CommandEnum.AddOrUpdateContainer:
                         SqlAdapter.Container container = JsonConvert.DeserializeObject<SqlAdapter.Container>(data);
-                        SqlAdapter.Container existingContainer = MainDataModel.Containers.FirstOrDefault(
+                        // The received container replaces the IsNewObject container with its id in
+                        // the list; when there is none, it is added.
+                        int existingContainer = MainDataModel.Containers.FindIndex(
                             item => item.Id == container.Id && item.IsNewObject);
-                        if (existingContainer == null)
+                        if (existingContainer < 0)
                         {
                             MainDataModel.Containers.Add(container);
                         }
                         else
                         {
-                            existingContainer = container;
+                            MainDataModel.Containers[existingContainer] = container;
                         }
                         break;
 
@@ -1094,8 +1104,9 @@ namespace netAPP
                 MainObjectScript.ExceptionForLogString = "Client.stop.error:" + ex.ToString();
                 
                 // The server time, command and error text are sent to the server as FeedBack
-                // before the client is stopped.
-                MainController.AppServerClient.send(CommandEnum.FeedBack, serverTime + ":" + cmd + ":" + ex.ToString());
+                // before the client is stopped: written on this thread, as a send thread could
+                // find the socket already closed.
+                _send(new message(CommandEnum.FeedBack, serverTime + ":" + cmd + ":" + ex.ToString()));
                 stop();
             }
         }

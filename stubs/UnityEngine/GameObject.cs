@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine API (not Unity; renders nothing): GameObject.
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
@@ -110,6 +111,11 @@ namespace UnityEngine
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 throw;
             }
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return _components.FirstOrDefault(type.IsInstanceOfType);
         }
 
         public T GetComponent<T>()

@@ -61,5 +61,41 @@ namespace GameClient.Tests
                 EngineLoop.RunFrame(deltaTime);
             }
         }
+
+        /// <summary>
+        /// A child object named after the field, with a T that goes into that serialized field.
+        /// </summary>
+        internal static T Part<T>(Component owner, string field) where T : Component
+        {
+            var part = Add<T>(field, owner.transform);
+            Set(owner, field, part);
+            return part;
+        }
+
+        /// <summary>
+        /// The value of a field (serialized or private), walking up the base classes.
+        /// </summary>
+        internal static T Get<T>(object component, string field)
+        {
+            for (var type = component.GetType(); type != null; type = type.BaseType)
+            {
+                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (info != null)
+                {
+                    return (T)info.GetValue(component);
+                }
+            }
+            throw new ArgumentException("No field " + field + " on " + component.GetType());
+        }
+
+        /// <summary>
+        /// As Part, for a button with its caption.
+        /// </summary>
+        internal static Button ButtonPart(Component owner, string field)
+        {
+            var button = Button(field, owner.transform);
+            Set(owner, field, button);
+            return button;
+        }
     }
 }

@@ -1,0 +1,393 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using SqlAdapter;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace GameClient.Tests
+{
+    /// <summary>
+    /// The start and the server clients, against login and app servers played by loopback sockets.
+    /// </summary>
+    [Collection("Engine")]
+    public class ServerConnectionTests : IDisposable
+    {
+        private readonly List<Server> _servers = new List<Server>();
+        private netAPP.AppServerClient _appClient;
+        private CreateCharacterUIViewLogic _createView;
+        private VotingUI _votingView;
+
+        public ServerConnectionTests()
+        {
+            EngineLoop.Reset();
+            MainController.AlertList.Clear();
+            MainController.AppServerClient = null;
+            MainController.LoginClient = null;
+            MainController.IsValidVersion = false;
+            MainController.GameState = GameStateEnum.SelectCharacterMenu;
+            MainDataModel.PlayerShip = null;
+            MainDataModel.CurrentCharacter = null;
+            MainDataModel.CharacterList = new List<Character>();
+            MainDataModel.Drones = new List<Drone>();
+            MainDataModel.Containers = new List<Container>();
+            MainDataModel.Contacts = new List<Contact>();
+            MainDataModel.VotingList = new List<Feedback>();
+            MainController.Route = new List<string>();
+            SelectCharacterUIViewLogic.SelectedCharacterNumber = -1;
+            LoginUIViewLogic.NewStateIsSelectCharacter = false;
+            CreateCharacterUIViewLogic.IsFailedCharacterCreate = false;
+            MainObjectScript.CreatePlayerShip = false;
+            MainObjectScript.IsNeedCreateCharacter = false;
+            MainObjectScript.IsNeedVotingUpdate = false;
+            ServerTime.Offset = TimeSpan.Zero;
+            SqlAdapter.DataSource.Source = new ClientDataSource();
+            foreach (var name in new[] { "CurrentView", "EquipmentView", "FastPanelView", "DroneControllerView", "SelectCharacterView" })
+            {
+                typeof(ViewGlobalController).GetField(name).SetValue(null, Scene.Add<BaseUIViewLogic>(name, null, false));
+            }
+        }
+
+        public void Dispose()
+        {
+            MainObjectScript.Exit();
+            if (_appClient != null)
+            {
+                _appClient.stop();
+            }
+            foreach (var server in _servers)
+            {
+                server.Dispose();
+            }
+        }
+
+        [Fact]
+        public void StartLogsInSelectsTheCharacterAndEntersTheGame()
+        {
+            var login = NewServer();
+            var app = NewServer();
+            login.Answer(CommandEnum.Login, CommandEnum.CharSelection, new[] { new Character { Name = "Вега" }, new Character { Name = "Астра" } });
+            app.Answer(CommandEnum.Version, CommandEnum.Version, SqlAdapter.DataSource.ServerVersion);
+            app.Answer(CommandEnum.Time, CommandEnum.Time, DateTime.Now.AddHours(2).Ticks);
+            app.Answer(CommandEnum.CharSelection, CommandEnum.CharSelection, new Character
+            {
+                Name = "Астра", Wallet = 1500, X = 3, Y = -4,
+                CurrentShip = new Ship
+                {
+                    CharacterName = "Астра", ShipName = "Ласточка", ShipType = "Shuttle", ShipId = 7, HangarNumber = 4,
+                    UserShipEquipment = new List<ShipEquipment>
+                    {
+                        new ShipEquipment { SlotId = 1, Item = new Item { Group = ItemGroupEnum.ShieldGenerator, ItemEquipment = new ItemEquipment { Capacity = 200 } } }
+                    }
+                }
+            });
+
+            StartScene(login, app, 1);
+            Until(() => MainDataModel.PlayerShip != null);
+
+            Assert.Equal(new[] { CommandEnum.Version, CommandEnum.Login }, login.Commands);
+            Assert.Equal("{\"Name\":\"pilot\"}", login.Payload(CommandEnum.Login));
+            // Version goes 10 ms before Time, each on a send thread of its own, so a busy machine
+            // may swap those two; Login and CharSelection follow 250 ms apart.
+            var handshake = app.Commands;
+            Assert.Equal(new[] { CommandEnum.Time, CommandEnum.Version }, handshake.Take(2).OrderBy(c => c).ToArray());
+            Assert.Equal(new[] { CommandEnum.Login, CommandEnum.CharSelection }, handshake.Skip(2).ToArray());
+            Assert.Equal("\"Астра\"", app.Payload(CommandEnum.CharSelection));
+            Assert.Equal(1, SelectCharacterUIViewLogic.SelectedCharacterNumber);
+            Assert.True(MainController.IsValidVersion);
+            Assert.InRange(ServerTime.Offset.TotalSeconds, 7199, 7201);
+            Assert.Equal("Астра", MainDataModel.CurrentCharacter.Name);
+            Assert.Equal(1500, MainDataModel.Wallet);
+            var ship = MainDataModel.PlayerShip;
+            Assert.Equal(new object[] { "Астра", "Ласточка", 7, 4, 200f, true }, new object[] { ship.CharacterName, ship.ShipName, ship.ShipId, ship.HangarNumber, ship.ShieldMax, ship.IsCurrentPlayer });
+            Assert.Equal(new[] { 3d, -4d }, new[] { ship.Move.CurrentParameter.CurrentPosition.x, ship.Move.CurrentParameter.CurrentPosition.y });
+            Assert.True(MainObjectScript.CreatePlayerShip);
+            Assert.Empty(MainController.AlertList);
+        }
+
+        [Fact]
+        public void AnOtherServerVersionQueuesTheOutdatedAlertWhoseButtonExits()
+        {
+            var login = NewServer();
+            var app = NewServer();
+            login.Answer(CommandEnum.Login, CommandEnum.CharSelection, new[] { new Character { Name = "Астра" } });
+            app.Answer(CommandEnum.Version, CommandEnum.Version, "0.0.1");
+
+            StartScene(login, app, 0);
+            Until(() => MainController.AlertList.Count > 0);
+            var alert = MainController.AlertList.Single();
+
+            Assert.Equal("Устаревшая версия клиента", alert.Title);
+            Assert.Equal("Необходимо обновить версию клиента до 0.0.1.", alert.Text);
+            Assert.False(MainController.IsValidVersion);
+
+            alert.FirstButtonAction();
+
+            Assert.True(Application.IsQuitRequested);
+            Assert.False(MainController.LoginClient.CurrentOnlineStatus);
+            Until(() => login.Closed && app.Closed);
+        }
+
+        [Fact]
+        public void AccountWithNoCharacterOpensCreationAndTheLoginAnswersReachTheirViews()
+        {
+            var login = NewServer();
+            login.Answer(CommandEnum.Login, CommandEnum.CharSelection, new Character[0]);
+            login.Answer(CommandEnum.CharСreation, CommandEnum.AddChar, new Character { Name = "Новичок" });
+            login.Answer(CommandEnum.FeedBack, CommandEnum.FeedBack, new[] { new Feedback { Text = "#VOTE#Да#FastIcon#Chat", CharacterName = "BOT" } });
+
+            StartScene(login, NewServer(), 0);
+            Until(() => ViewGlobalController.CurrentView == _createView);
+
+            Assert.True(_createView.gameObject.activeSelf);
+            Assert.Equal("Выход", Field<Text>(_createView, "_backButtonText").text);
+            Assert.False(MainController.LoginClient.IsAppClientStarted);
+
+            login.Send(CommandEnum.CharBad, "null");
+            Until(() => MainController.AlertList.Count > 0);
+
+            Assert.Equal("Ошибка создания персонажа.", MainController.AlertList.Single().Title);
+
+            Field<InputField>(_createView, "_nameInputFieldStory").text = "Новичок";
+            _createView.CreateCharacter();
+            Until(() => ViewGlobalController.CurrentView == ViewGlobalController.SelectCharacterView);
+
+            Assert.Contains("\"CharacterName\":\"Новичок\"", login.Payload(CommandEnum.CharСreation));
+            Assert.Equal("Новичок", MainDataModel.CharacterList.Single().Name);
+
+            VotingUI.SendUpdateVotingCommand();
+            Until(() => _votingView.NeedUpdate);
+
+            Assert.Equal("BOT", MainDataModel.VotingList.Cast<Feedback>().Single().CharacterName);
+        }
+
+        [Fact]
+        public void HandlersReplaceAListUpdateInPlaceMarkRemovalAndReplaceTheContainer()
+        {
+            var app = NewServer();
+            ConnectAppClient(app);
+            var drone = new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2, CharacterName = "Вега" };
+            MainDataModel.Drones.Add(drone);
+            MainDataModel.Contacts.Add(new Contact { CharacterName = "старый" });
+            MainDataModel.Containers.Add(new Container { Id = 201, IsNewObject = true, CharacterName = "Вега" });
+
+            app.Send(CommandEnum.GetContactList, Json(new[] { new Contact { CharacterName = "Вега" }, new Contact { CharacterName = "Орион" } }));
+            app.Send(CommandEnum.UpdateDrone, Json(new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2, X = 2.5, Y = -1, CurrentArmor = 40 }));
+            app.Send(CommandEnum.RemoveDrone, Json(new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2 }));
+            app.Send(CommandEnum.AddOrUpdateContainer, Json(new Container
+            {
+                Id = 201, IsNewObject = true, CharacterName = "Вега", ItemsForLoot = new List<CommonItem> { new CommonItem { ItemName = "Ore1", Count = 4 } }
+            }));
+            Until(() => MainDataModel.Containers.Single().ItemsForLoot != null);
+
+            Assert.Equal(new[] { "Вега", "Орион" }, MainDataModel.Contacts.Select(c => c.CharacterName));
+            Assert.Same(drone, MainDataModel.Drones.Single());
+            Assert.Equal(new[] { 2.5, -1, 40 }, new[] { drone.X, drone.Y, drone.CurrentArmor });
+            Assert.Equal("Вега#remove_#", drone.CharacterName);
+            Assert.Equal(4, MainDataModel.Containers.Single().ItemsForLoot.Single().Count);
+        }
+
+        [Fact]
+        public void ABadPayloadQueuesTheErrorAlertSendsFeedBackAndStopsTheClient()
+        {
+            var app = NewServer();
+            ConnectAppClient(app);
+
+            app.Send(CommandEnum.GetAsteroids, "{not json");
+            Until(() => app.Closed);
+
+            var alert = MainController.AlertList.Single();
+            Assert.Equal("Ошибка!", alert.Title);
+            Assert.Equal("Ошибка сети с внутренним кодом +" + (int)CommandEnum.GetAsteroids, alert.Text);
+            Assert.Contains(":GetAsteroids:Newtonsoft.Json.", JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack)));
+            Assert.False(_appClient.work);
+        }
+
+        private Server NewServer()
+        {
+            var server = new Server();
+            _servers.Add(server);
+            return server;
+        }
+
+        /// <summary>
+        /// The start as the scene holds it, with its settings and every scene reference set, run
+        /// until it has connected to the login server.
+        /// </summary>
+        private void StartScene(Server login, Server app, int characterNumber)
+        {
+            var main = Scene.Add<MainObjectScript>("Main", null, false);
+            Scene.Set(main, "_loginServerAddress", login.Address);
+            Scene.Set(main, "_appServerAddress", app.Address);
+            Scene.Set(main, "_loginName", "pilot");
+            Scene.Set(main, "_characterNumber", characterNumber);
+            View(main);
+            _createView = Field<CreateCharacterUIViewLogic>(main, "_createCharacterView");
+            _votingView = Field<VotingUI>(main, "_votingView");
+            main.gameObject.SetActive(true);
+            Until(() => MainController.LoginClient != null && MainController.LoginClient.CurrentOnlineStatus);
+        }
+
+        /// <summary>
+        /// Sets each serialized reference of the component to an object of its own: inactive, with
+        /// its own references set to child objects, for those of the start; a child object for the
+        /// others.
+        /// </summary>
+        private static void View(Component component)
+        {
+            foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+            {
+                if (field.IsDefined(typeof(SerializeField), false) && (typeof(Component).IsAssignableFrom(field.FieldType) || field.FieldType == typeof(GameObject)))
+                {
+                    var part = Scene.Object(field.Name, component is MainObjectScript ? null : component.transform, !(component is MainObjectScript));
+                    field.SetValue(component, field.FieldType == typeof(GameObject) ? (object)part : part.AddComponent(field.FieldType));
+                    if (component is MainObjectScript && field.FieldType != typeof(GameObject))
+                    {
+                        View((Component)field.GetValue(component));
+                    }
+                }
+            }
+        }
+
+        private static T Field<T>(object component, string name)
+        {
+            return (T)component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
+        }
+
+        /// <summary>
+        /// The app client on the server with no login name and no character, so after its handshake
+        /// (Version, Time) every frame is the test's own.
+        /// </summary>
+        private void ConnectAppClient(Server app)
+        {
+            MainDataModel.Login.Name = string.Empty;
+            _appClient = new netAPP.AppServerClient();
+            MainController.AppServerClient = _appClient;
+            _appClient.start(app.Address);
+            Until(() => app.Commands.Contains(CommandEnum.Time));
+        }
+
+        private static string Json(object data)
+        {
+            return JsonConvert.SerializeObject(data);
+        }
+
+        /// <summary>
+        /// Runs frames until done, failing after five seconds.
+        /// </summary>
+        private static void Until(Func<bool> done)
+        {
+            var deadline = DateTime.Now.AddSeconds(5);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < deadline, "Timed out.");
+                EngineLoop.RunFrame(0.05f);
+                Thread.Sleep(20);
+            }
+        }
+
+        /// <summary>
+        /// A server on a 127.0.0.1 port for one client: it keeps the frames it receives and sends
+        /// the frames scripted as answers to a command.
+        /// </summary>
+        private sealed class Server : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly ConcurrentQueue<Tuple<CommandEnum, string>> _received = new ConcurrentQueue<Tuple<CommandEnum, string>>();
+            private readonly Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>> _answers = new Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>>();
+            private readonly ManualResetEvent _connected = new ManualResetEvent(false);
+            private TcpClient _client;
+
+            internal Server()
+            {
+                _listener.Start();
+                new Thread(Receive) { IsBackground = true }.Start();
+            }
+
+            internal string Address
+            {
+                get { return "127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port; }
+            }
+
+            internal bool Closed { get; private set; }
+
+            internal CommandEnum[] Commands
+            {
+                get { return _received.Select(f => f.Item1).ToArray(); }
+            }
+
+            internal string Payload(CommandEnum command)
+            {
+                return _received.First(f => f.Item1 == command).Item2;
+            }
+
+            internal void Answer(CommandEnum on, CommandEnum command, object data)
+            {
+                if (!_answers.ContainsKey(on))
+                {
+                    _answers[on] = new List<Tuple<CommandEnum, string>>();
+                }
+                _answers[on].Add(Tuple.Create(command, Json(data)));
+            }
+
+            internal void Send(CommandEnum command, string json)
+            {
+                _connected.WaitOne(3000);
+                var payload = Encoding.Unicode.GetBytes(json);
+                var stream = _client.GetStream();
+                lock (_listener)
+                {
+                    stream.WriteByte((byte)command);
+                    stream.Write(BitConverter.GetBytes(payload.Length), 0, 4);
+                    stream.Write(payload, 0, payload.Length);
+                }
+            }
+
+            private void Receive()
+            {
+                try
+                {
+                    _client = _listener.AcceptTcpClient();
+                    _connected.Set();
+                    var reader = new BinaryReader(_client.GetStream());
+                    while (true)
+                    {
+                        var command = (CommandEnum)reader.ReadByte();
+                        var length = BitConverter.ToInt32(reader.ReadBytes(4), 0);
+                        _received.Enqueue(Tuple.Create(command, Encoding.Unicode.GetString(reader.ReadBytes(length))));
+                        List<Tuple<CommandEnum, string>> answers;
+                        if (_answers.TryGetValue(command, out answers))
+                        {
+                            foreach (var answer in answers)
+                            {
+                                Send(answer.Item1, answer.Item2);
+                            }
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    Closed = true;
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+                if (_client != null)
+                {
+                    _client.Close();
+                }
+            }
+        }
+    }
+}
