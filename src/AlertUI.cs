@@ -42,8 +42,9 @@ class AlertUI : BaseUIViewLogic, IAlertUI
         else
         {
             // The button captions are the first Text found under each button and are looked up
-            // once per enable.
-            _okButtonTitle = _okButton.GetComponentInChildren<Text>();
+            // once per enable. A button the last alert hid finds none, so the caption found
+            // before is kept.
+            _okButtonTitle = _okButton.GetComponentInChildren<Text>() ?? _okButtonTitle;
         }
         if (_yesButton == null)
         {
@@ -52,7 +53,7 @@ class AlertUI : BaseUIViewLogic, IAlertUI
         }
         else
         {
-            _yesButtonTitle = _yesButton.GetComponentInChildren<Text>();
+            _yesButtonTitle = _yesButton.GetComponentInChildren<Text>() ?? _yesButtonTitle;
         }
         if (_noButton == null)
         {
@@ -61,7 +62,7 @@ class AlertUI : BaseUIViewLogic, IAlertUI
         }
         else
         {
-            _noButtonTitle = _noButton.GetComponentInChildren<Text>();
+            _noButtonTitle = _noButton.GetComponentInChildren<Text>() ?? _noButtonTitle;
         }
         if (_textInputField == null)
         {

@@ -55,7 +55,12 @@ public class FastUIItem : MonoBehaviour
 	    }
 	    else
 	    {
-		    _countText = _countBlock.GetComponentInChildren<Text>();
+		    // Looked up once: on a later enable (the fast panel shown again after a warp) the block
+		    // is hidden, and a hidden block gives no Text.
+		    if (_countText == null)
+		    {
+			    _countText = _countBlock.GetComponentInChildren<Text>();
+		    }
 		    // Both counter blocks start hidden, with the text set to "0".
 		    _countBlock.SetActive(false);
             if (_countText != null)
@@ -70,7 +75,10 @@ public class FastUIItem : MonoBehaviour
 	    }
 	    else
 	    {
-		    _count2Text = _count2Block.GetComponentInChildren<Text>();
+		    if (_count2Text == null)
+		    {
+			    _count2Text = _count2Block.GetComponentInChildren<Text>();
+		    }
 		    _count2Block.SetActive(false);
             if (_count2Text != null)
             {

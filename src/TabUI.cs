@@ -7,6 +7,9 @@ internal class TabUI : BaseUIViewLogic
 
     public virtual FastUIType TabType { get { return FastUIType.Empty; } }
 
+    /// <summary>
+    /// Opens the tab; the subclasses then draw it.
+    /// </summary>
     public virtual void InitTab(TabTitleButton tabTitleButton)
     {
         TabTitleButton = tabTitleButton;

@@ -125,10 +125,10 @@ internal static class TextHelper
     }
 
     /// <summary>
-    /// The text of story step 1..5.
+    /// The text of story step 1..5; any other step has none (the story is over).
     /// </summary>
     public static string GetStartStoryText(int step)
     {
-        return Texts.Story[step - 1];
+        return step >= 1 && step <= Texts.Story.Count ? Texts.Story[step - 1] : string.Empty;
     }
 }

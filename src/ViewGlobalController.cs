@@ -37,6 +37,11 @@ internal static class ViewGlobalController
     public static BaseUIViewLogic MarketMyOrdersView;
 
     /// <summary>
+    /// The alert window that the alert queue fills.
+    /// </summary>
+    public static BaseUIViewLogic AlertView;
+
+    /// <summary>
     /// The view that holds the marker.
     /// </summary>
     public static BaseUIViewLogic MarkerView;
@@ -46,7 +51,7 @@ internal static class ViewGlobalController
     /// </summary>
     public static void CloseCurrentAndOpenNewUI(BaseUIViewLogic current, BaseUIViewLogic next)
     {
-        if (current)
+        if (current && current != next)
         {
             current.SetActive(false);
         }
@@ -58,13 +63,16 @@ internal static class ViewGlobalController
         }
     }
 
+    /// <summary>
+    /// Closes that view.
+    /// </summary>
     public static void CloseCurrentUI(GameObject view)
     {
         view.SetActive(false);
     }
 
     /// <summary>
-    /// Closes the current view.
+    /// Closes the current view and goes back to the base view of the game state.
     /// </summary>
     public static void CloseView()
     {
@@ -72,34 +80,40 @@ internal static class ViewGlobalController
         {
             CurrentView.SetActive(false);
         }
+        OpenBackgroundUI();
     }
 
     /// <summary>
     /// Opens the base view of the game state: in space the in-space view, docked the station view.
+    /// Other states have none.
     /// </summary>
     public static void OpenBackgroundUI()
     {
-        var background = MainController.GameState == GameStateEnum.GameOnStation ? StationOnlyDockView : InSpaceView;
-        if (CurrentView && CurrentView != background)
+        BaseUIViewLogic background;
+        switch (MainController.GameState)
         {
-            CurrentView.SetActive(false);
+            case GameStateEnum.GameOnSpace:
+                background = InSpaceView;
+                break;
+            case GameStateEnum.GameOnStation:
+                background = StationOnlyDockView;
+                break;
+            default:
+                Debug.LogError("Нет основного экрана для состояния " + MainController.GameState + ".");
+                return;
         }
-        CurrentView = background;
-        if (background)
-        {
-            background.SetActive(true);
-            background.NeedUpdate = true;
-        }
+        CloseCurrentAndOpenNewUI(CurrentView, background);
     }
 
     /// <summary>
-    /// Opens the view of the fast panel slot's type (Empty opens none) and marks the slot active.
+    /// Opens the view of the fast panel slot's type and marks the slot active. Empty, and a type
+    /// without a view in the registry, open none and leave the slot not active.
     /// </summary>
     public static void OpenUIByIndex(FastUI fastUI)
     {
         var view = GetViewByType(fastUI.TypeUI);
-        fastUI.IsActive = view != null;
-        if (view != null)
+        fastUI.IsActive = view;
+        if (view)
         {
             CloseCurrentAndOpenNewUI(CurrentView, view);
         }
@@ -115,13 +129,14 @@ internal static class ViewGlobalController
                 return EquipmentView;
             case FastUIType.Cargo:
                 return CargoView;
+            case FastUIType.ShipAndDock:
+                return ShipAndCargoTabControllerView;
+            case FastUIType.Hangar:
+                return HangarView;
             case FastUIType.Market:
                 return MarketTabControllerView;
             case FastUIType.Terminal:
                 return TerminalTabControllerView;
-            case FastUIType.Hangar:
-            case FastUIType.ShipAndDock:
-                return HangarView;
             case FastUIType.Overview:
                 return ScannerView;
             case FastUIType.DroneControllerView:
@@ -129,8 +144,6 @@ internal static class ViewGlobalController
             case FastUIType.Wreck:
             case FastUIType.Container:
                 return CargoAndWreckView;
-            case FastUIType.CharacterTabController:
-                return SelectCharacterView;
             default:
                 return null;
         }

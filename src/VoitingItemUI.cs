@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// A row of the voting list.
+/// A row of the voting list; the row's button image is its background.
 /// </summary>
 internal class VoitingItemUI : MonoBehaviour
 {
@@ -10,14 +10,13 @@ internal class VoitingItemUI : MonoBehaviour
     public Text CurrentText;
     public Image LogoImage;
     public Button ItemButton;
-    [SerializeField] private Image _backgroundImage;
 
     /// <summary>
     /// Marks the row the current user voted for.
     /// </summary>
     public void SetRatingBackgroundColor(bool isMine)
     {
-        _backgroundImage.color = isMine ? ColorHelper.FastIconSelectColor_icon : ColorHelper.FastIconUnselectColor_icon;
+        ItemButton.image.color = isMine ? ColorHelper.FastIconSelectColor_icon : ColorHelper.FastIconUnselectColor_icon;
     }
 
     /// <summary>
@@ -25,6 +24,6 @@ internal class VoitingItemUI : MonoBehaviour
     /// </summary>
     public void SetRatingBackgroundColorNew(bool hasVotes)
     {
-        _backgroundImage.color = hasVotes ? ColorHelper.SelectObjectColor : ColorHelper.FastIconUnselectColor_icon;
+        ItemButton.image.color = hasVotes ? ColorHelper.SelectObjectColor : ColorHelper.FastIconUnselectColor_icon;
     }
 }

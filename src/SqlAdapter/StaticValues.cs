@@ -35,11 +35,18 @@ namespace SqlAdapter
         }
 
         /// <summary>
-        /// The static item of that name, or null.
+        /// The static item of that name, or null. A skill is also found by its name cut at '#'
+        /// ("Drones" finds "Drones#skills#"), the name the skill info tabs and the user skills use.
         /// </summary>
         public static Item GetItemFromStaticData(string name)
         {
-            return Items.FirstOrDefault(item => item.Name == name);
+            var found = Items.FirstOrDefault(item => item.Name == name);
+            if (found == null && name != null)
+            {
+                var skillName = name.Split('#')[0];
+                found = Items.FirstOrDefault(item => item.ItemSkill != null && item.Name.Split('#')[0] == skillName);
+            }
+            return found;
         }
 
         private static readonly ItemGroupEnum[] ExternalGroups =

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -13,11 +15,14 @@ namespace GameClient.Tests
         private readonly Button _ok;
         private readonly Button _yes;
         private readonly Button _no;
+        private readonly InputField _input;
 
         public AlertUITests()
         {
             EngineLoop.Reset();
             AlertUI.ResultValue = string.Empty;
+            MainController.AlertList.Clear();
+            MainController.AlertViewState = false;
             var window = Scene.Object("AlertView", null, false);
             _alert = window.AddComponent<AlertUI>();
             _title = Scene.Add<Text>("Title", window.transform);
@@ -25,7 +30,7 @@ namespace GameClient.Tests
             _ok = Scene.Button("Ok", window.transform);
             _yes = Scene.Button("Yes", window.transform);
             _no = Scene.Button("No", window.transform);
-            var input = Scene.Add<InputField>("Input", window.transform);
+            var input = _input = Scene.Add<InputField>("Input", window.transform);
             input.placeholder = Scene.Add<Text>("Placeholder", input.transform);
             Scene.Set(_alert, "_titleText", _title);
             Scene.Set(_alert, "_alertText", _text);
@@ -67,6 +72,63 @@ namespace GameClient.Tests
             Assert.Equal(":Yes", AlertUI.ResultValue);
             Assert.False(_alert.gameObject.activeSelf);
             Assert.False(MainController.AlertViewState);
+        }
+
+        [Fact]
+        public void YesOfTextAlertPassesTheTypedTextAndNoRunsSecondAction()
+        {
+            string typed = null;
+            _alert.InitAlert(new AlertData { AlertType = AlertType.AlertTextYesCancel, Placeholder = "Имя", CurrentText = "Вега", ActionWithTextForFirstButton = text => typed = text });
+
+            Assert.True(_input.gameObject.activeSelf);
+            Assert.Equal("Вега", _input.text);
+            Assert.Equal("Имя", _input.placeholder.GetComponent<Text>().text);
+            _input.text = "Лира";
+            _alert.YesResultAlert();
+            Assert.Equal("Лира", typed);
+
+            var declined = false;
+            _alert.gameObject.SetActive(true);
+            _alert.InitAlert(new AlertData { AlertType = AlertType.AlertYesNo, SecondButtonAction = () => declined = true });
+            Assert.False(_input.gameObject.activeSelf);
+            _alert.NoResultAlert();
+
+            Assert.True(declined);
+            Assert.Equal(":Yes:No", AlertUI.ResultValue);
+            Assert.False(_alert.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheStartShowsQueuedAlertsOneAfterAnother()
+        {
+            var main = Scene.Add<MainObjectScript>("Main", null, false);
+            foreach (var field in typeof(MainObjectScript).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => typeof(Component).IsAssignableFrom(f.FieldType)))
+            {
+                field.SetValue(main, Scene.Object(field.Name, null, false).AddComponent(field.FieldType));
+            }
+            Scene.Set(main, "_loginName", string.Empty);
+            Scene.Set(main, "_loginServerAddress", "127.0.0.1:1");
+            ViewGlobalController.AlertView = _alert;
+            _alert.gameObject.SetActive(false);
+            MainController.AlertList.Add(new AlertData { Title = "Первое" });
+            MainController.AlertList.Add(new AlertData { Title = "Второе", AlertType = AlertType.AlertYesNo });
+            main.gameObject.SetActive(true);
+
+            Scene.Frames(2);
+            Assert.True(_alert.gameObject.activeSelf);
+            Assert.Equal("Первое", _title.text);
+            Assert.Single(MainController.AlertList);
+
+            _alert.CloseAlert();
+            Scene.Frames(1);
+
+            Assert.True(_alert.gameObject.activeSelf);
+            Assert.Equal("Второе", _title.text);
+            Assert.True(_yes.gameObject.activeSelf);
+            Assert.True(MainController.AlertViewState);
+            Assert.Empty(MainController.AlertList);
+            MainObjectScript.Exit();
+            MainController.LoginClient = null;
         }
     }
 }
