@@ -11,12 +11,22 @@ internal class BeaconGroupLogic : MonoBehaviour
 
     private int _currentIndex = -1;
 
+    private void OnEnable()
+    {
+        if (_lightingBlocks == null || _lightingBlocks.Count == 0)
+        {
+            Debug.Log("_lightingBlocks is not set.");
+            enabled = false;
+        }
+    }
+
     /// <summary>
-    /// Advances the light sequence one step: the lit block goes dark and the next one lights.
+    /// Advances the light sequence one step: the lit block goes dark and the next one lights,
+    /// the first again after the last.
     /// </summary>
     internal void SetNextBeaconForActive()
     {
-        if (_lightingBlocks == null || _lightingBlocks.Count == 0)
+        if (!enabled)
         {
             return;
         }

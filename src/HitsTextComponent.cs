@@ -7,7 +7,8 @@ using UnityEngine.UI;
 /// </summary>
 public class HitsTextComponent : MonoBehaviour
 {
-    [SerializeField] private Text _text;
+    [SerializeField]
+    private Text _text;
 
     private Color _color;
     private float _lifeTime;
@@ -23,6 +24,19 @@ public class HitsTextComponent : MonoBehaviour
         get { return _text; }
     }
 
+    private void OnEnable()
+    {
+        if (!_text)
+        {
+            Debug.Log("_text is not set.");
+            enabled = false;
+        }
+    }
+
+    /// <summary>
+    /// Starts the number at the world point with the colour at alpha 0; it fades in over the first
+    /// half of lifeTime.
+    /// </summary>
     public void SetOptions(Color colorWithAlpha0, float lifeTime, Vector3 worldPosition)
     {
         _color = colorWithAlpha0;

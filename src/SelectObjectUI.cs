@@ -36,9 +36,13 @@ internal class FunctionOfShipPanelUI : BaseUIViewLogic
 			{
 				FunctionTypeEnum.OpenOverview
 			};
-			foreach (var f in MainPlayerController.CurrentSelectedSpaceObject.GetAvailableFunctions())
+			// With nothing selected there are no object functions.
+			if (MainPlayerController.CurrentSelectedSpaceObject)
 			{
-				FunctionList.Add(f);
+				foreach (var f in MainPlayerController.CurrentSelectedSpaceObject.GetAvailableFunctions())
+				{
+					FunctionList.Add(f);
+				}
 			}
 			if (MainDataModel.PlayerShip.UserShipEquipment.FirstOrDefault(item => item.Item.Group == ItemGroupEnum.DronesController) != null)
 			{
