@@ -212,6 +212,19 @@ internal class MainObjectScript : MonoBehaviour
         {
             CreatePlayerShip = false;
             _playerShip = MainDataModel.PlayerShip;
+            // The character's ship is out in space: the game goes on there.
+            if (!MainDataModel.CurrentCharacter.InStation)
+            {
+                MainController.GameState = GameStateEnum.GameOnSpace;
+                ViewGlobalController.OpenBackgroundUI();
+            }
+        }
+        if (ReloadLocation)
+        {
+            // The character is docked: the game goes on in the station.
+            ReloadLocation = false;
+            MainController.GameState = GameStateEnum.GameOnStation;
+            ViewGlobalController.OpenBackgroundUI();
         }
 
         var removed = MainDataModel.Ships.RemoveAll(s => s.CharacterName.Contains(RemoveMark))

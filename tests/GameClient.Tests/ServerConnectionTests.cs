@@ -51,7 +51,7 @@ namespace GameClient.Tests
             MainObjectScript.IsNeedVotingUpdate = false;
             ServerTime.Offset = TimeSpan.Zero;
             SqlAdapter.DataSource.Source = new ClientDataSource();
-            foreach (var name in new[] { "CurrentView", "EquipmentView", "FastPanelView", "DroneControllerView", "SelectCharacterView" })
+            foreach (var name in new[] { "CurrentView", "InSpaceView", "EquipmentView", "FastPanelView", "DroneControllerView", "SelectCharacterView" })
             {
                 typeof(ViewGlobalController).GetField(name).SetValue(null, Scene.Add<BaseUIViewLogic>(name, null, false));
             }
@@ -110,7 +110,9 @@ namespace GameClient.Tests
             var ship = MainDataModel.PlayerShip;
             Assert.Equal(new object[] { "Астра", "Ласточка", 7, 4, 200f, true }, new object[] { ship.CharacterName, ship.ShipName, ship.ShipId, ship.HangarNumber, ship.ShieldMax, ship.IsCurrentPlayer });
             Assert.Equal(new[] { 3d, -4d }, new[] { ship.Move.CurrentParameter.CurrentPosition.x, ship.Move.CurrentParameter.CurrentPosition.y });
-            Assert.True(MainObjectScript.CreatePlayerShip);
+            // The start takes the new ship in and the game goes on in space.
+            Until(() => MainController.GameState == GameStateEnum.GameOnSpace);
+            Assert.Same(ViewGlobalController.InSpaceView, ViewGlobalController.CurrentView);
             Assert.Empty(MainController.AlertList);
         }
 
