@@ -64,32 +64,6 @@ internal class BasicSpaceObject : MonoBehaviour
     }
 
     /// <summary>
-    /// Seconds the loot radius shows.
-    /// </summary>
-    internal const float LootRadiusSeconds = 3f;
-
-    private float _lootRadiusEndTime;
-
-    /// <summary>
-    /// A wreck or container stands at its data's point. Once the player asks to loot it while it
-    /// is selected and out of range, its loot radius shows for LootRadiusSeconds.
-    /// </summary>
-    protected void UpdateLootObject(GameObject lootRadius)
-    {
-        var loot = (DraggableLoot)ThisObject;
-        if (loot != null)
-        {
-            transform.position = new Vector3((float)loot.X, (float)loot.Y, transform.position.z);
-        }
-        if (MainPlayerController.ViewLootRadius && MainPlayerController.CurrentSelectedSpaceObject == this)
-        {
-            MainPlayerController.ViewLootRadius = false;
-            _lootRadiusEndTime = Time.time + LootRadiusSeconds;
-        }
-        lootRadius.SetActive(Time.time < _lootRadiusEndTime);
-    }
-
-    /// <summary>
     /// Unity calls this when the object's collider is clicked: in space the object becomes the
     /// selected one, as the station button and the target panel select theirs.
     /// </summary>
