@@ -1,22 +1,29 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
 using SqlAdapter;
 
 namespace GameClient.Tests
 {
     /// <summary>
-    /// A server on a 127.0.0.1 port that takes one client at a time and collects the frames it sends
-    /// (1 command byte, a 4-byte little-endian payload length, the JSON payload in UTF-16).
+    /// A server on a 127.0.0.1 port that takes one client at a time, collects the frames it sends
+    /// (1 command byte, a 4-byte little-endian payload length, the JSON payload in UTF-16) and sends
+    /// the frames scripted as answers to a command.
     /// </summary>
     internal sealed class LoopbackServer : IDisposable
     {
         private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
         private readonly BlockingCollection<Tuple<CommandEnum, string>> _frames = new BlockingCollection<Tuple<CommandEnum, string>>();
+        private readonly ConcurrentQueue<Tuple<CommandEnum, string>> _received = new ConcurrentQueue<Tuple<CommandEnum, string>>();
+        private readonly Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>> _answers = new Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>>();
+        private readonly ManualResetEvent _connected = new ManualResetEvent(false);
         private TcpClient _client;
         private netAPP.AppServerClient _appClient;
         private netAPP.LoginServerClient _loginClient;
@@ -34,6 +41,55 @@ namespace GameClient.Tests
         }
 
         /// <summary>
+        /// True once the client has gone.
+        /// </summary>
+        internal bool Closed { get; private set; }
+
+        /// <summary>
+        /// The commands of every frame received, in order.
+        /// </summary>
+        internal CommandEnum[] Commands
+        {
+            get { return _received.Select(f => f.Item1).ToArray(); }
+        }
+
+        /// <summary>
+        /// The payload of the first frame of that command received.
+        /// </summary>
+        internal string Payload(CommandEnum command)
+        {
+            return _received.First(f => f.Item1 == command).Item2;
+        }
+
+        /// <summary>
+        /// Scripts an answer: after each frame of command on, the frame command with the data.
+        /// </summary>
+        internal void Answer(CommandEnum on, CommandEnum command, object data)
+        {
+            if (!_answers.ContainsKey(on))
+            {
+                _answers[on] = new List<Tuple<CommandEnum, string>>();
+            }
+            _answers[on].Add(Tuple.Create(command, JsonConvert.SerializeObject(data)));
+        }
+
+        /// <summary>
+        /// Sends a frame to the client.
+        /// </summary>
+        internal void Send(CommandEnum command, string json)
+        {
+            _connected.WaitOne(3000);
+            var payload = Encoding.Unicode.GetBytes(json);
+            var stream = _client.GetStream();
+            lock (_listener)
+            {
+                stream.WriteByte((byte)command);
+                stream.Write(BitConverter.GetBytes(payload.Length), 0, 4);
+                stream.Write(payload, 0, payload.Length);
+            }
+        }
+
+        /// <summary>
         /// Starts the real app client on this server as MainController.AppServerClient and waits
         /// for its handshake (Version, then Time; no login name and no character selected), so
         /// every later frame is the test's own.
@@ -45,8 +101,16 @@ namespace GameClient.Tests
             _appClient = new netAPP.AppServerClient();
             MainController.AppServerClient = _appClient;
             _appClient.start(Address);
-            Next(CommandEnum.Version);
-            Next(CommandEnum.Time);
+            // Version and Time go out 10 ms apart, each on a send thread of its own, in either order.
+            var deadline = DateTime.Now.AddSeconds(3);
+            while (!Commands.Contains(CommandEnum.Version) || !Commands.Contains(CommandEnum.Time))
+            {
+                if (DateTime.Now > deadline)
+                {
+                    throw new TimeoutException("No handshake arrived.");
+                }
+                Thread.Sleep(10);
+            }
             _appClientHandshakeEnd = DateTime.Now.AddMilliseconds(700);
         }
 
@@ -91,6 +155,8 @@ namespace GameClient.Tests
                 while (true)
                 {
                     _client = _listener.AcceptTcpClient();
+                    Closed = false;
+                    _connected.Set();
                     try
                     {
                         var reader = new BinaryReader(_client.GetStream());
@@ -98,12 +164,23 @@ namespace GameClient.Tests
                         {
                             var command = (CommandEnum)reader.ReadByte();
                             var length = reader.ReadInt32();
-                            _frames.Add(Tuple.Create(command, Encoding.Unicode.GetString(reader.ReadBytes(length))));
+                            var frame = Tuple.Create(command, Encoding.Unicode.GetString(reader.ReadBytes(length)));
+                            _received.Enqueue(frame);
+                            _frames.Add(frame);
+                            List<Tuple<CommandEnum, string>> answers;
+                            if (_answers.TryGetValue(command, out answers))
+                            {
+                                foreach (var answer in answers)
+                                {
+                                    Send(answer.Item1, answer.Item2);
+                                }
+                            }
                         }
                     }
                     catch (IOException)
                     {
                     }
+                    Closed = true;
                 }
             }
             catch (Exception)

@@ -1,12 +1,7 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using SqlAdapter;
@@ -22,8 +17,7 @@ namespace GameClient.Tests
     [Collection("Engine")]
     public class ServerConnectionTests : IDisposable
     {
-        private readonly List<Server> _servers = new List<Server>();
-        private netAPP.AppServerClient _appClient;
+        private readonly List<LoopbackServer> _servers = new List<LoopbackServer>();
         private CreateCharacterUIViewLogic _createView;
         private VotingUI _votingView;
 
@@ -60,10 +54,6 @@ namespace GameClient.Tests
         public void Dispose()
         {
             MainObjectScript.Exit();
-            if (_appClient != null)
-            {
-                _appClient.stop();
-            }
             foreach (var server in _servers)
             {
                 server.Dispose();
@@ -176,7 +166,7 @@ namespace GameClient.Tests
         public void HandlersReplaceAListUpdateInPlaceMarkRemovalAndReplaceTheContainer()
         {
             var app = NewServer();
-            ConnectAppClient(app);
+            app.ConnectAppClient();
             var drone = new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2, CharacterName = "Вега" };
             MainDataModel.Drones.Add(drone);
             MainDataModel.Contacts.Add(new Contact { CharacterName = "старый" });
@@ -202,7 +192,7 @@ namespace GameClient.Tests
         public void ABadPayloadQueuesTheErrorAlertSendsFeedBackAndStopsTheClient()
         {
             var app = NewServer();
-            ConnectAppClient(app);
+            app.ConnectAppClient();
 
             app.Send(CommandEnum.GetAsteroids, "{not json");
             Until(() => app.Closed);
@@ -211,12 +201,12 @@ namespace GameClient.Tests
             Assert.Equal("Ошибка!", alert.Title);
             Assert.Equal("Ошибка сети с внутренним кодом +" + (int)CommandEnum.GetAsteroids, alert.Text);
             Assert.Contains(":GetAsteroids:Newtonsoft.Json.", JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack)));
-            Assert.False(_appClient.work);
+            Assert.False(MainController.AppServerClient.work);
         }
 
-        private Server NewServer()
+        private LoopbackServer NewServer()
         {
-            var server = new Server();
+            var server = new LoopbackServer();
             _servers.Add(server);
             return server;
         }
@@ -225,7 +215,7 @@ namespace GameClient.Tests
         /// The start as the scene holds it, with its settings and every scene reference set, run
         /// until it has connected to the login server.
         /// </summary>
-        private void StartScene(Server login, Server app, int characterNumber)
+        private void StartScene(LoopbackServer login, LoopbackServer app, int characterNumber)
         {
             var main = Scene.Add<MainObjectScript>("Main", null, false);
             Scene.Set(main, "_loginServerAddress", login.Address);
@@ -265,19 +255,6 @@ namespace GameClient.Tests
             return (T)component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
         }
 
-        /// <summary>
-        /// The app client on the server with no login name and no character, so after its handshake
-        /// (Version, Time) every frame is the test's own.
-        /// </summary>
-        private void ConnectAppClient(Server app)
-        {
-            MainDataModel.Login.Name = string.Empty;
-            _appClient = new netAPP.AppServerClient();
-            MainController.AppServerClient = _appClient;
-            _appClient.start(app.Address);
-            Until(() => app.Commands.Contains(CommandEnum.Time));
-        }
-
         private static string Json(object data)
         {
             return JsonConvert.SerializeObject(data);
@@ -294,101 +271,6 @@ namespace GameClient.Tests
                 Assert.True(DateTime.Now < deadline, "Timed out.");
                 EngineLoop.RunFrame(0.05f);
                 Thread.Sleep(20);
-            }
-        }
-
-        /// <summary>
-        /// A server on a 127.0.0.1 port for one client: it keeps the frames it receives and sends
-        /// the frames scripted as answers to a command.
-        /// </summary>
-        private sealed class Server : IDisposable
-        {
-            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
-            private readonly ConcurrentQueue<Tuple<CommandEnum, string>> _received = new ConcurrentQueue<Tuple<CommandEnum, string>>();
-            private readonly Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>> _answers = new Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>>();
-            private readonly ManualResetEvent _connected = new ManualResetEvent(false);
-            private TcpClient _client;
-
-            internal Server()
-            {
-                _listener.Start();
-                new Thread(Receive) { IsBackground = true }.Start();
-            }
-
-            internal string Address
-            {
-                get { return "127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port; }
-            }
-
-            internal bool Closed { get; private set; }
-
-            internal CommandEnum[] Commands
-            {
-                get { return _received.Select(f => f.Item1).ToArray(); }
-            }
-
-            internal string Payload(CommandEnum command)
-            {
-                return _received.First(f => f.Item1 == command).Item2;
-            }
-
-            internal void Answer(CommandEnum on, CommandEnum command, object data)
-            {
-                if (!_answers.ContainsKey(on))
-                {
-                    _answers[on] = new List<Tuple<CommandEnum, string>>();
-                }
-                _answers[on].Add(Tuple.Create(command, Json(data)));
-            }
-
-            internal void Send(CommandEnum command, string json)
-            {
-                _connected.WaitOne(3000);
-                var payload = Encoding.Unicode.GetBytes(json);
-                var stream = _client.GetStream();
-                lock (_listener)
-                {
-                    stream.WriteByte((byte)command);
-                    stream.Write(BitConverter.GetBytes(payload.Length), 0, 4);
-                    stream.Write(payload, 0, payload.Length);
-                }
-            }
-
-            private void Receive()
-            {
-                try
-                {
-                    _client = _listener.AcceptTcpClient();
-                    _connected.Set();
-                    var reader = new BinaryReader(_client.GetStream());
-                    while (true)
-                    {
-                        var command = (CommandEnum)reader.ReadByte();
-                        var length = BitConverter.ToInt32(reader.ReadBytes(4), 0);
-                        _received.Enqueue(Tuple.Create(command, Encoding.Unicode.GetString(reader.ReadBytes(length))));
-                        List<Tuple<CommandEnum, string>> answers;
-                        if (_answers.TryGetValue(command, out answers))
-                        {
-                            foreach (var answer in answers)
-                            {
-                                Send(answer.Item1, answer.Item2);
-                            }
-                        }
-                    }
-                }
-                catch (Exception)
-                {
-                    Closed = true;
-                }
-            }
-
-            public void Dispose()
-            {
-                _listener.Stop();
-                if (_client != null)
-                {
-                    _client.Close();
-                }
             }
         }
     }
