@@ -23,11 +23,6 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            _listeners.Clear();
-        }
-
         // Calls each listener in the order added.
         public void Invoke()
         {

@@ -47,12 +47,6 @@ namespace UnityEngine
             set { _localRotation = _parent is null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { _localRotation = Quaternion.Euler(value.x, value.y, value.z); }
-        }
-
         public Vector3 eulerAngles
         {
             get { return rotation.eulerAngles; }
@@ -141,7 +135,6 @@ namespace UnityEngine
         }
     }
 
-    // anchoredPosition is the x, y of localPosition (as in Unity when the anchors meet at the parent's pivot).
     public class RectTransform : Transform
     {
         [SerializeField] private Vector2 _sizeDelta;
@@ -154,12 +147,6 @@ namespace UnityEngine
         {
             get { return _sizeDelta; }
             set { _sizeDelta = value; }
-        }
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
     }
 }
