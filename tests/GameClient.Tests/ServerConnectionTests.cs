@@ -70,7 +70,7 @@ namespace GameClient.Tests
             app.Answer(CommandEnum.Time, CommandEnum.Time, DateTime.Now.AddHours(2).Ticks);
             app.Answer(CommandEnum.CharSelection, CommandEnum.CharSelection, new Character
             {
-                Name = "Астра", Wallet = 1500, X = 3, Y = -4,
+                Name = "Астра", Wallet = 1500, X = 3, Y = -4, SystemID = 2,
                 CurrentShip = new Ship
                 {
                     CharacterName = "Астра", ShipName = "Ласточка", ShipType = "Shuttle", ShipId = 7, HangarNumber = 4,
@@ -81,6 +81,8 @@ namespace GameClient.Tests
                 }
             });
 
+            // A route planned before: it is worked out again from the character's system.
+            MainController.Route = new List<string> { "1", "3", "4", "5" };
             StartScene(login, app, 1);
             Until(() => MainDataModel.PlayerShip != null);
 
@@ -103,6 +105,7 @@ namespace GameClient.Tests
             // The start takes the new ship in and the game goes on in space.
             Until(() => MainController.GameState == GameStateEnum.GameOnSpace);
             Assert.Same(ViewGlobalController.InSpaceView, ViewGlobalController.CurrentView);
+            Assert.Equal(new[] { "2", "4", "5" }, MainController.Route);
             Assert.Empty(MainController.AlertList);
         }
 
