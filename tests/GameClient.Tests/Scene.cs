@@ -1,5 +1,4 @@
-using System;
-using System.Reflection;
+using Example;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -42,16 +41,7 @@ namespace GameClient.Tests
         /// </summary>
         internal static void Set(object component, string field, object value)
         {
-            for (var type = component.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    info.SetValue(component, value);
-                    return;
-                }
-            }
-            throw new ArgumentException("No field " + field + " on " + component.GetType());
+            SceneLoader.Set(component, field, value);
         }
 
         internal static void Frames(int count, float deltaTime = 0.1f)
@@ -77,15 +67,7 @@ namespace GameClient.Tests
         /// </summary>
         internal static T Get<T>(object component, string field)
         {
-            for (var type = component.GetType(); type != null; type = type.BaseType)
-            {
-                var info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (info != null)
-                {
-                    return (T)info.GetValue(component);
-                }
-            }
-            throw new ArgumentException("No field " + field + " on " + component.GetType());
+            return (T)SceneLoader.Field(component, field).GetValue(component);
         }
 
         /// <summary>

@@ -144,7 +144,7 @@ namespace GameClient.Tests
             Until(() => ViewGlobalController.CurrentView == _createView);
 
             Assert.True(_createView.gameObject.activeSelf);
-            Assert.Equal("Выход", Field<Text>(_createView, "_backButtonText").text);
+            Assert.Equal("Выход", Scene.Get<Text>(_createView, "_backButtonText").text);
             Assert.False(MainController.LoginClient.IsAppClientStarted);
 
             login.Send(CommandEnum.CharBad, "null");
@@ -152,7 +152,7 @@ namespace GameClient.Tests
 
             Assert.Equal("Ошибка создания персонажа.", MainController.AlertList.Single().Title);
 
-            Field<InputField>(_createView, "_nameInputFieldStory").text = "Новичок";
+            Scene.Get<InputField>(_createView, "_nameInputFieldStory").text = "Новичок";
             _createView.CreateCharacter();
             Until(() => ViewGlobalController.CurrentView == ViewGlobalController.SelectCharacterView);
 
@@ -226,8 +226,8 @@ namespace GameClient.Tests
             Scene.Set(main, "_loginName", "pilot");
             Scene.Set(main, "_characterNumber", characterNumber);
             View(main);
-            _createView = Field<CreateCharacterUIViewLogic>(main, "_createCharacterView");
-            _votingView = Field<VotingUI>(main, "_votingView");
+            _createView = Scene.Get<CreateCharacterUIViewLogic>(main, "_createCharacterView");
+            _votingView = Scene.Get<VotingUI>(main, "_votingView");
             main.gameObject.SetActive(true);
             Until(() => MainController.LoginClient != null && MainController.LoginClient.CurrentOnlineStatus);
         }
@@ -251,11 +251,6 @@ namespace GameClient.Tests
                     }
                 }
             }
-        }
-
-        private static T Field<T>(object component, string name)
-        {
-            return (T)component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
         }
 
         private static string Json(object data)
