@@ -541,7 +541,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
         // the local reference is cleared.
         if (selectedTarget == null)
         {
-            var mainPlayerShipMyShipEquipments = new List<ShipEquipment>();
+            var mainPlayerShipMyShipEquipments = MainDataModel.PlayerShip.UserShipEquipment;
             if (mainPlayerShipMyShipEquipments != null)
             {
                 foreach (var item in mainPlayerShipMyShipEquipments)

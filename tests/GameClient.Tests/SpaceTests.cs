@@ -465,6 +465,10 @@ namespace GameClient.Tests
             Assert.True(laser.IsActiveNow);
             Assert.Contains("EnemyShip", _server.Next(CommandEnum.ModuleOn));
             Assert.True(Scene.Get<Image>(Button(5), "_frameImage").gameObject.activeSelf);
+
+            // Unselecting drops the target: no module stays on or holds it.
+            Press(1);
+            Assert.DoesNotContain(MainDataModel.PlayerShip.UserShipEquipment, e => e.IsActiveNow || e.Target != null);
         }
 
         [Fact]
