@@ -38,6 +38,13 @@ internal class ShipLogic : BasicSpaceObject
         }
         // The ship moves one frame toward its destination; its position in the model follows.
         ThisShip.Move.UpDate();
+        // The jump's exit is done once the ship is at its destination: the warp is off, and the
+        // in-space view shows its panels again.
+        if (ThisShip.Move.WarpingState == WarpingState.Jump7_StartExit && ThisShip.Move.IsFinishPoint())
+        {
+            ThisShip.Move.WarpingState = WarpingState.WarpOff;
+            ViewGlobalController.InSpaceView.NeedUpdate = true;
+        }
         ThisShip.CurrentX = (float)ThisShip.Move.CurrentParameter.CurrentPosition.x;
         ThisShip.CurrentY = (float)ThisShip.Move.CurrentParameter.CurrentPosition.y;
         transform.position = new Vector3(ThisShip.CurrentX, ThisShip.CurrentY, transform.position.z);

@@ -550,6 +550,7 @@ namespace netAPP
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump1_Start;
+                            ViewGlobalController.InSpaceView.NeedUpdate = true;
                         }
                         else
                         {
@@ -645,6 +646,7 @@ namespace netAPP
                         if (MainDataModel.PlayerShip != null)
                         {
                             MainDataModel.PlayerShip.ShipCurrentValues = JsonConvert.DeserializeObject<SqlAdapter.ShipCurrentValues>(data);
+                            InSpaceUIViewLogic.NeedBarsUpdate = true;
                             if (MainDataModel.CurrentCharacter.InStation)
                                 ViewGlobalController.EquipmentView.NeedUpdate = true;
                         }
@@ -664,6 +666,7 @@ namespace netAPP
 
                     case CommandEnum.MainShipEquipment:
                         MainDataModel.PlayerShip.UserShipEquipment = JsonConvert.DeserializeObject<List<SqlAdapter.ShipEquipment>>(data);
+                        InSpaceUIViewLogic.NeedBarsUpdate = true;
                         bool cabin = SqlAdapter.StaticValues.GetTotalCountOfCabin(MainDataModel.PlayerShip.UserShipEquipment) > 0;
                         bool cargo = SqlAdapter.StaticValues.GetMaxCargoSpace(MainDataModel.PlayerShip.UserShipEquipment) > 0;
                         // The ship and cargo tab is refreshed only when cabin or cargo space

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using Newtonsoft.Json;
 using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
@@ -127,6 +129,20 @@ namespace GameClient.Tests
             start.gameObject.SetActive(true);
             Scene.Frames(1);
             _server.ConnectAppClient();
+        }
+
+        /// <summary>
+        /// Sends a frame as the app server, then runs frames until done holds.
+        /// </summary>
+        private void Send(CommandEnum command, object data, Func<bool> done)
+        {
+            _server.Send(command, JsonConvert.SerializeObject(data));
+            for (var i = 0; i < 100 && !done(); i++)
+            {
+                Thread.Sleep(20);
+                Scene.Frames(1);
+            }
+            Assert.True(done());
         }
 
         private static T Object<T>(Func<T, bool> match) where T : Component
@@ -561,15 +577,22 @@ namespace GameClient.Tests
             Assert.Same(Object<StationLogic>(s => true), MainPlayerController.CurrentSelectedSpaceObject);
             Assert.Same(MainPlayerController.CurrentSelectedSpaceObject, TargetPointersController.PointersTarget);
 
-            MainDataModel.PlayerShip.UserShipEquipment.RemoveAll(e => e.Item.Group == ItemGroupEnum.ShieldGenerator);
-            InSpaceUIViewLogic.NeedBarsUpdate = true;
-            MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump1_Start;
-            hud.NeedUpdate = true;
-            Scene.Frames(1);
-            Assert.False(bars[1].gameObject.activeSelf);
-            Assert.False(Scene.Get<GameObject>(hud, "InSpaceUI").activeSelf);
+            // The bars follow the app server's values and equipment.
+            Send(CommandEnum.MainShipValue, new ShipCurrentValues { CurrentArmor = 90, CurrentEnergy = 12 }, () => Fill(bars[2]) == 12f / 150f);
+            Send(CommandEnum.MainShipEquipment, Fit("Capacitor1", "Armor1"), () => !bars[1].gameObject.activeSelf);
+
+            // A jump hides the panels; they show again once its exit is done at the destination.
+            ViewGlobalController.InSpaceView = hud;
+            var inSpaceUI = Scene.Get<GameObject>(hud, "InSpaceUI");
+            var names = new[] { "Pilot", "Shuttle" };
+            _server.Send(CommandEnum.Move, JsonConvert.SerializeObject(new SetNewDest { ObjectType = SpaceObjectType.PlayerShip, Character = "Pilot", X = 2 }));
+            Send(CommandEnum.Jump, names, () => !inSpaceUI.activeSelf);
             Assert.False(ViewGlobalController.FastPanelView.gameObject.activeSelf);
             Assert.False(stationButton.gameObject.activeSelf);
+            Send(CommandEnum.JumpExit, names, () => inSpaceUI.activeSelf);
+            Assert.Equal(2f, MainDataModel.PlayerShip.CurrentX);
+            Assert.Equal(WarpingState.WarpOff, MainDataModel.PlayerShip.Move.WarpingState);
+            Assert.True(ViewGlobalController.FastPanelView.gameObject.activeSelf);
         }
 
         [Fact]
