@@ -107,7 +107,7 @@ namespace Example
             SceneLoader.Fill(start);
             SceneLoader.Fill(hitsPool);
             // Parts whose objects carry a particular component: the counters' and the station
-            // panel's texts, the drone's frame sprite and name.
+            // panel's texts, the drone's frame sprite, name and its turrets' beams.
             foreach (var item in ViewGlobalController.FastPanelView.GetComponentsInChildren<FastUIItem>(true))
             {
                 SceneLoader.Create<Text>("Count", SceneLoader.Get(item, "_countBlock").transform);
@@ -118,6 +118,10 @@ namespace Example
             drone.tag = "Drone";
             drone.FrameSprite.AddComponent<SpriteRenderer>();
             drone.ShipText.AddComponent<TextMesh>();
+            foreach (var turret in drone.ExternalEquipments)
+            {
+                SceneLoader.Create<LineRenderer>("Beam", turret.transform);
+            }
             start.gameObject.SetActive(true);
             hitsPool.gameObject.SetActive(true);
             screen.SetActive(true);

@@ -232,8 +232,10 @@ internal class MainObjectScript : MonoBehaviour
             + MainDataModel.Containers.RemoveAll(c => c.CharacterName != null && c.CharacterName.Contains(RemoveMark));
         if (removed > 0)
         {
-            // The target panel looks its target up again and clears it if it has gone.
+            // The target panel looks its target up again and clears it if it has gone; the drone
+            // panel lists the drones left.
             TargetUI.NeedUpdateTarget = true;
+            ViewGlobalController.DroneControllerView.NeedUpdate = true;
         }
 
         var ships = MainDataModel.Ships.ToList();
@@ -251,6 +253,13 @@ internal class MainObjectScript : MonoBehaviour
             d.ThisDrone = drone;
             d.CurrentX = (float)drone.X;
             d.CurrentY = (float)drone.Y;
+            // The drone starts at its data's place and stays there until the server sends it a
+            // course (one sent already is kept).
+            drone.Move.CurrentParameter.CurrentPosition = new PointD(drone.X, drone.Y);
+            if (drone.Move.NewDest == null)
+            {
+                drone.Move.CurrentParameter.DestPosition = new PointD(drone.X, drone.Y);
+            }
         });
         UpdateObjects(MainDataModel.Wrecks, _wreckPrefab, WreckObjectList, w => w.ThisObject, (w, wreck) => w.ThisObject = wreck);
         UpdateObjects(MainDataModel.Containers, _containerPrefab, _containerObjects, c => c.ThisObject, (c, container) => c.ThisObject = container);

@@ -288,14 +288,15 @@ namespace GameClient.Tests
             laser.IsActiveNow = true;
             laser.LastUpdate = DateTime.Now.AddSeconds(-4);
             laser.Target = new Target(SpaceObjectType.MobShip, "Enemy", "EnemyShip", string.Empty, 0);
-            var drone = new Drone { ShipId = 7, CharacterName = "Pilot", ShipName = "Shuttle", CurrentArmor = 50, CurrentShield = 10, UserShipEquipment = { laser } };
-            drone.Move.CurrentParameter.DestPosition = new PointD(2, 0);
+            var drone = new Drone { ShipId = 7, CharacterName = "Pilot", ShipName = "Shuttle", X = 1, CurrentArmor = 50, CurrentShield = 10, UserShipEquipment = { laser } };
             MainDataModel.Drones.Add(drone);
             Begin();
             Scene.Frames(2);
 
+            // The drone stands at its data's place until the server sends it a course.
             var droneObject = Object<DroneLogic>(d => true);
-            Assert.InRange(droneObject.transform.position.x, 0.1f, 1f);
+            Assert.Equal(new Vector3(1, 0, 3), droneObject.transform.position);
+            Send(CommandEnum.Move, new SetNewDest { ObjectType = SpaceObjectType.Drone, Character = "0", ObjectId = 7, X = 2 }, () => droneObject.transform.position.x > 1);
             Assert.Equal(270f, droneObject.ShipRenderer.transform.rotation.eulerAngles.z, 1);
             Assert.True(droneObject.ShieldRenderer.activeSelf);
             Assert.True(droneObject.DriveJetList[0].enableEmission);
@@ -413,6 +414,9 @@ namespace GameClient.Tests
             form.GetComponentInChildren<ItemUI>().SlotButton.onClick.Invoke();
             picker.Send();
             Assert.StartsWith("Невозможно запустить дрона", MainController.AlertList.Last().Text);
+
+            // The server takes the recalled drone: its row goes.
+            Send(CommandEnum.RemoveDrone, MainDataModel.Drones[2], () => view.GetComponentsInChildren<EquipmentSlotUI>().Length == 1);
         }
 
         [Fact]
