@@ -37,6 +37,7 @@ internal class MainObjectScript : MonoBehaviour
     private readonly List<ContainerLogic> _containerObjects = new List<ContainerLogic>();
     private readonly List<AsteroidLogic> _asteroidObjects = new List<AsteroidLogic>();
     private readonly List<StationLogic> _stationObjects = new List<StationLogic>();
+    private bool _isVotingViewInitialised;
 
     public static GameObject GlobalInstanceObjects;
     public static List<ShipLogic> ShipObjectList = new List<ShipLogic>();
@@ -58,7 +59,7 @@ internal class MainObjectScript : MonoBehaviour
     /// </summary>
     public static bool IsNeedCreateCharacter { get; set; }
     /// <summary>
-    /// Set by the login client when the vote list arrived: the voting view redraws.
+    /// Set by the login client when the vote list arrived: the voting view shows it.
     /// </summary>
     public static bool IsNeedVotingUpdate { get; set; }
 
@@ -172,7 +173,16 @@ internal class MainObjectScript : MonoBehaviour
         if (IsNeedVotingUpdate)
         {
             IsNeedVotingUpdate = false;
-            _votingView.NeedUpdate = true;
+            _votingView.SetActive(true);
+            if (_isVotingViewInitialised)
+            {
+                _votingView.NeedUpdate = true;
+            }
+            else
+            {
+                _isVotingViewInitialised = true;
+                _votingView.InitVotingPanel();
+            }
         }
     }
 

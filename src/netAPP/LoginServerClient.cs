@@ -178,6 +178,8 @@ namespace netAPP
                 {
                     case CommandEnum.CharSelection:
                         MainDataModel.CharacterList = JsonConvert.DeserializeObject<List<Character>>(data);
+                        // The login is answered: the vote list is asked for.
+                        VotingUI.SendUpdateVotingCommand();
                         if (_characterNumber >= 0 && _characterNumber < MainDataModel.CharacterList.Count)
                         {
                             SelectCharacterUIViewLogic.SelectedCharacterNumber = _characterNumber;

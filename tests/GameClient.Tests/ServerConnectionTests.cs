@@ -19,7 +19,6 @@ namespace GameClient.Tests
     {
         private readonly List<LoopbackServer> _servers = new List<LoopbackServer>();
         private CreateCharacterUIViewLogic _createView;
-        private VotingUI _votingView;
 
         public ServerConnectionTests()
         {
@@ -86,7 +85,7 @@ namespace GameClient.Tests
             StartScene(login, app, 1);
             Until(() => MainDataModel.PlayerShip != null);
 
-            Assert.Equal(new[] { CommandEnum.Version, CommandEnum.Login }, login.Commands);
+            Assert.Equal(new[] { CommandEnum.Version, CommandEnum.Login, CommandEnum.FeedBack }, login.Commands);
             Assert.Equal("{\"Name\":\"pilot\"}", login.Payload(CommandEnum.Login));
             // Version goes 10 ms before Time, each on a send thread of its own, so a busy machine
             // may swap those two; Login and CharSelection follow 250 ms apart.
@@ -138,7 +137,6 @@ namespace GameClient.Tests
             var login = NewServer();
             login.Answer(CommandEnum.Login, CommandEnum.CharSelection, new Character[0]);
             login.Answer(CommandEnum.CharСreation, CommandEnum.AddChar, new Character { Name = "Новичок" });
-            login.Answer(CommandEnum.FeedBack, CommandEnum.FeedBack, new[] { new Feedback { Text = "#VOTE#Да#FastIcon#Chat", CharacterName = "BOT" } });
 
             StartScene(login, NewServer(), 0);
             Until(() => ViewGlobalController.CurrentView == _createView);
@@ -158,11 +156,6 @@ namespace GameClient.Tests
 
             Assert.Contains("\"CharacterName\":\"Новичок\"", login.Payload(CommandEnum.CharСreation));
             Assert.Equal("Новичок", MainDataModel.CharacterList.Single().Name);
-
-            VotingUI.SendUpdateVotingCommand();
-            Until(() => _votingView.NeedUpdate);
-
-            Assert.Equal("BOT", MainDataModel.VotingList.Cast<Feedback>().Single().CharacterName);
         }
 
         [Fact]
@@ -227,7 +220,6 @@ namespace GameClient.Tests
             Scene.Set(main, "_characterNumber", characterNumber);
             View(main);
             _createView = Scene.Get<CreateCharacterUIViewLogic>(main, "_createCharacterView");
-            _votingView = Scene.Get<VotingUI>(main, "_votingView");
             main.gameObject.SetActive(true);
             Until(() => MainController.LoginClient != null && MainController.LoginClient.CurrentOnlineStatus);
         }

@@ -79,5 +79,41 @@ namespace GameClient.Tests
                 Assert.True(refresh.gameObject.activeSelf);
             }
         }
+
+        [Fact]
+        public void TheStartAsksForTheVoteListOnLoginAndShowsEachListThatArrives()
+        {
+            using (var login = new LoopbackServer())
+            {
+                login.Answer(CommandEnum.Login, CommandEnum.CharSelection, new Character[0]);
+                login.Answer(CommandEnum.FeedBack, CommandEnum.FeedBack, new[] { Vote("Больше рынков", "Market", "BOT"), Vote("Больше рынков", "Market", "pilot") });
+                var voting = Example.GameScene.Build(login.Address, "127.0.0.1:1", "pilot", 0).GetComponentsInChildren<VotingUI>(true)[0];
+
+                var rows = Rows(voting, 1);
+                Assert.Equal("\"#VOTE#\"", login.Next(CommandEnum.FeedBack));
+                Assert.True(voting.gameObject.activeSelf);
+                Assert.Equal(new[] { "1", "Больше рынков" }, new[] { rows[0].CountText.text, rows[0].CurrentText.text });
+                Assert.Equal(ColorHelper.FastIconSelectColor_icon, rows[0].ItemButton.image.color);
+
+                login.Send(CommandEnum.FeedBack, Newtonsoft.Json.JsonConvert.SerializeObject(new[] { Vote("Больше рынков", "Market", "a"), Vote("Больше дронов", "Skills", "b") }));
+
+                Assert.Equal(new[] { "Больше рынков", "Больше дронов" }, Rows(voting, 2).Select(r => r.CurrentText.text));
+                MainObjectScript.Exit();
+            }
+        }
+
+        /// <summary>
+        /// The rows, once the frames have drawn that many.
+        /// </summary>
+        private static VoitingItemUI[] Rows(VotingUI voting, int count)
+        {
+            var deadline = System.DateTime.Now.AddSeconds(5);
+            while (voting.GetComponentsInChildren<VoitingItemUI>().Length != count && System.DateTime.Now < deadline)
+            {
+                Scene.Frames(1);
+                System.Threading.Thread.Sleep(20);
+            }
+            return voting.GetComponentsInChildren<VoitingItemUI>();
+        }
     }
 }
