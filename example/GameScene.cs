@@ -90,6 +90,12 @@ namespace Example
             views.AddRange(new Component[] { tabs, description, parameters, needSkills, skillRow });
             views.AddRange(titles);
 
+            // The NPC dialog's phrases are buttons with their text.
+            var dialog = View<DialogUIViewLogic>("DialogView");
+            var phraseRow = SceneLoader.Create<Button>("PhrasePrefab", SceneLoader.Prefabs.transform);
+            SceneLoader.Create<Text>("Phrase", phraseRow.transform);
+            SceneLoader.Set(dialog, "_listItemPrefab", phraseRow.gameObject);
+
             // The start, with its settings and the views the login client opens.
             SceneLoader.Set(start, "_loginServerAddress", loginServerAddress);
             SceneLoader.Set(start, "_appServerAddress", appServerAddress);

@@ -62,6 +62,10 @@ internal class MainObjectScript : MonoBehaviour
     /// Set by the login client when the vote list arrived: the voting view shows it.
     /// </summary>
     public static bool IsNeedVotingUpdate { get; set; }
+    /// <summary>
+    /// Set by the app client when a dialog node arrived: the dialog view opens and redraws.
+    /// </summary>
+    public static bool IsNeedDialogUpdate { get; set; }
 
     private void OnEnable()
     {
@@ -138,6 +142,7 @@ internal class MainObjectScript : MonoBehaviour
     {
         UpdateAlerts();
         UpdateLoginViews();
+        UpdateDialogView();
         UpdateLocationObjects();
         Hits.UpdateHitList();
     }
@@ -184,6 +189,24 @@ internal class MainObjectScript : MonoBehaviour
                 _votingView.InitVotingPanel();
             }
         }
+    }
+
+    /// <summary>
+    /// Opens the dialog view on the node the app server sent and has it draw the node; a null
+    /// node has the view end the dialog itself.
+    /// </summary>
+    private void UpdateDialogView()
+    {
+        if (!IsNeedDialogUpdate || !ViewGlobalController.DialogView)
+        {
+            return;
+        }
+        IsNeedDialogUpdate = false;
+        if (MainDataModel.CurrentDialog != null)
+        {
+            ViewGlobalController.CloseCurrentAndOpenNewUI(ViewGlobalController.CurrentView, ViewGlobalController.DialogView);
+        }
+        ((DialogUIViewLogic)ViewGlobalController.DialogView).NeedUpdateDialog = true;
     }
 
     /// <summary>

@@ -35,6 +35,7 @@ internal static class ViewGlobalController
     public static BaseUIViewLogic MarketOrdersView;
     public static BaseUIViewLogic MarketMyGoodsView;
     public static BaseUIViewLogic MarketMyOrdersView;
+    public static BaseUIViewLogic DialogView;
 
     /// <summary>
     /// The alert window that the alert queue fills.

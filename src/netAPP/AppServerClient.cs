@@ -891,6 +891,7 @@ namespace netAPP
 
                     case CommandEnum.GetDialog:
                         MainDataModel.CurrentDialog = JsonConvert.DeserializeObject<SqlAdapter.DialogNode>(data);
+                        MainObjectScript.IsNeedDialogUpdate = true;
                         break;
 
                     case CommandEnum.GetAllMyMissions:

@@ -129,5 +129,52 @@ namespace GameClient.Tests
             Assert.Same(ViewGlobalController.StationOnlyDockView, ViewGlobalController.CurrentView);
             Assert.True(ViewGlobalController.StationOnlyDockView.gameObject.activeSelf);
         }
+
+        [Fact]
+        public void EachNodeTheAppServerSendsOpensTheSceneDialogViewAndANullNodeClosesIt()
+        {
+            var view = Example.GameScene.Build("127.0.0.1:1", "127.0.0.1:1", "pilot", 0).GetComponentsInChildren<DialogUIViewLogic>(true)[0];
+            EngineLoop.RunFrame(0.1f);
+            using (var server = new LoopbackServer())
+            {
+                server.ConnectAppClient();
+                var npc = new Agent { Name = "Кира", Corporation = new Corporation { Name = "Астра" } };
+                server.Answer(CommandEnum.SelectDialogPhrase, CommandEnum.GetDialog, new DialogNode { NodeName = "A2", Phrases = { "Bye" }, CurrentNodeTextId = { "Bye" }, NPC = npc });
+                server.Send(CommandEnum.GetDialog, Newtonsoft.Json.JsonConvert.SerializeObject(new DialogNode { NodeName = "A1", Phrases = { "AskWork", "Bye" }, CurrentNodeTextId = { "Greeting" }, NPC = npc }));
+
+                var phrases = Phrases(view, "Есть ли для меня работа?", "До встречи.");
+                Assert.Same(view, ViewGlobalController.CurrentView);
+                phrases[0].onClick.Invoke();
+
+                Assert.Equal("0", server.Next(CommandEnum.SelectDialogPhrase));
+                Phrases(view, "До встречи.");
+                Assert.Equal("До встречи.", Scene.Get<Text>(view, "_npcPhraseText").text);
+                Assert.False(Scene.Get<GameObject>(view, "_loadingPanel").activeSelf);
+
+                server.Send(CommandEnum.GetDialog, "null");
+                for (var frames = 0; view.gameObject.activeSelf && frames < 100; frames++)
+                {
+                    Scene.Frames(1);
+                    System.Threading.Thread.Sleep(20);
+                }
+                Assert.False(view.gameObject.activeSelf);
+                Assert.Same(ViewGlobalController.StationOnlyDockView, ViewGlobalController.CurrentView);
+            }
+            MainObjectScript.Exit();
+        }
+
+        /// <summary>
+        /// The phrase buttons, once the frames show those phrases.
+        /// </summary>
+        private static Button[] Phrases(DialogUIViewLogic view, params string[] texts)
+        {
+            for (var frames = 0; frames < 100 && !view.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text).SequenceEqual(texts); frames++)
+            {
+                Scene.Frames(1);
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.Equal(texts, view.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text));
+            return view.GetComponentsInChildren<Button>();
+        }
     }
 }
