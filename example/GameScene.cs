@@ -77,6 +77,7 @@ namespace Example
             var needSkills = SceneLoader.Create<NeedSkillsTabUI>("InfoNeedSkillsTabView", tabs.transform);
             var skillRow = SceneLoader.Create<ParametersItemUI>("SkillRowPrefab", SceneLoader.Prefabs.transform);
             SceneLoader.Set(needSkills, "_listItemPrefab", skillRow.gameObject);
+            SceneLoader.Set(parameters, "_listItemPrefab", skillRow.gameObject);
             ViewGlobalController.InfoDescriptionTabView = description;
             ViewGlobalController.InfoParametersTabView = parameters;
             ViewGlobalController.InfoNeedSkillsTabView = needSkills;

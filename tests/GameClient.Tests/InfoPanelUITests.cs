@@ -19,36 +19,24 @@ namespace GameClient.Tests
         private readonly Button _action2;
         private readonly Text _description;
         private readonly ListUI _skillRows;
+        private readonly ListUI _parameterRows;
 
         public InfoPanelUITests()
         {
             EngineLoop.Reset();
             MainDataModel.UserSkills = new List<UserSkill>();
-            _panel = Scene.Add<InfoPanelUI>("InfoPanel", null, false);
-            _group = Scene.Part<Text>(_panel, "_titleGroupText");
-            _name = Scene.Part<Text>(_panel, "_titleNameText");
-            _icon = Scene.Part<Image>(_panel, "_objectImage");
-            _action1 = Scene.ButtonPart(_panel, "_actionButton1");
-            _action1.gameObject.AddComponent<Image>();
-            _action2 = Scene.ButtonPart(_panel, "_actionButton2");
-            _tabs = Scene.Part<TabControllerUI>(_panel, "_tabControllerUI");
-            var description = Scene.Add<DescriptionTabUI>("Description", _tabs.transform);
-            _description = Scene.Part<Text>(description, "_descriptionText");
-            var needSkills = Scene.Add<NeedSkillsTabUI>("NeedSkills", _tabs.transform);
-            _skillRows = Scene.Part<ListUI>(needSkills, "_scrollView");
-            var row = Scene.Add<ParametersItemUI>("Row", null, false);
-            Scene.Part<Text>(row, "_parameterText");
-            Scene.Part<Image>(row, "_parameterImage");
-            Scene.Set(needSkills, "_listItemPrefab", row.gameObject);
-            var titles = new List<TabTitleButton> { Scene.Add<TabTitleButton>("Title1", _tabs.transform), Scene.Add<TabTitleButton>("Title2", _tabs.transform) };
-            titles.ForEach(title => Scene.Part<Text>(title, "_titleText"));
-            Scene.Set(_tabs, "_tabs", new List<TabUI> { description, needSkills });
-            Scene.Set(_tabs, "_tabTitleButtons", titles);
-
-            ViewGlobalController.InfoPanelView = _panel;
-            ViewGlobalController.InfoDescriptionTabView = description;
-            ViewGlobalController.InfoParametersTabView = Scene.Add<ParametersTabUI>("Parameters", _tabs.transform, false);
-            ViewGlobalController.InfoNeedSkillsTabView = needSkills;
+            // The info panel as the example's scene holds it.
+            Example.GameScene.Build("127.0.0.1:1", "127.0.0.1:1", "pilot", 0);
+            _panel = (InfoPanelUI)ViewGlobalController.InfoPanelView;
+            _group = Scene.Get<Text>(_panel, "_titleGroupText");
+            _name = Scene.Get<Text>(_panel, "_titleNameText");
+            _icon = Scene.Get<Image>(_panel, "_objectImage");
+            _action1 = Scene.Get<Button>(_panel, "_actionButton1");
+            _action2 = Scene.Get<Button>(_panel, "_actionButton2");
+            _tabs = Scene.Get<TabControllerUI>(_panel, "_tabControllerUI");
+            _description = Scene.Get<Text>(ViewGlobalController.InfoDescriptionTabView, "_descriptionText");
+            _parameterRows = Scene.Get<ListUI>(ViewGlobalController.InfoParametersTabView, "_scrollView");
+            _skillRows = Scene.Get<ListUI>(ViewGlobalController.InfoNeedSkillsTabView, "_scrollView");
         }
 
         private string[] SkillRows(string icon)
@@ -56,6 +44,11 @@ namespace GameClient.Tests
             return _skillRows.GetComponentsInChildren<ParametersItemUI>()
                 .Where(r => r.GetComponentInChildren<Image>().sprite.name == icon)
                 .Select(r => r.GetComponentInChildren<Text>().text).ToArray();
+        }
+
+        private string[] ParameterRows()
+        {
+            return _parameterRows.GetComponentsInChildren<ParametersItemUI>().Select(r => r.GetComponentInChildren<Text>().text).ToArray();
         }
 
         [Fact]
@@ -80,6 +73,10 @@ namespace GameClient.Tests
 
             _tabs.TabButtonClick(1);
 
+            Assert.Equal(new[] { "Объём: 5", "Уровень слота: 1", "Энергия на запуск: 20", "Перезарядка: 5 с", "Внешнее оборудование" }, ParameterRows());
+
+            _tabs.TabButtonClick(2);
+
             Assert.Equal(new[] { "Навык: Lasers (уровень 1)" }, SkillRows("CheckOk"));
             Assert.Equal(new[] { "Навык: Navigation (уровень 2)" }, SkillRows("CheckWrong"));
 
@@ -98,13 +95,17 @@ namespace GameClient.Tests
             Assert.Equal("Drones. Уровень 1", _name.text);
             Assert.StartsWith("Навык: Drones, уровень 1", _description.text);
 
-            _tabs.TabButtonClick(1);
+            _tabs.TabButtonClick(2);
 
             Assert.Equal(new[] { "Навык: Navigation (уровень 2)" }, SkillRows("CheckWrong"));
 
-            _tabs.TabButtonClick(0);
+            _tabs.TabButtonClick(1);
             _panel.InitInfoPanel(InfoPanelType.Item, "ShieldGenerator1");
             Scene.Frames(1);
+
+            Assert.Equal(new[] { "Объём: 5", "Уровень слота: 1", "Внутреннее оборудование" }, ParameterRows());
+
+            _tabs.TabButtonClick(0);
 
             Assert.EndsWith("\nВнутреннее оборудование", _description.text);
         }
