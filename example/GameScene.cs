@@ -91,6 +91,11 @@ namespace Example
             views.AddRange(new Component[] { tabs, description, parameters, needSkills, skillRow });
             views.AddRange(titles);
 
+            // The item picker's slots carry the parts the picker fills.
+            var itemSlot = SceneLoader.Create<ItemUI>("ItemSlotPrefab", SceneLoader.Prefabs.transform);
+            SceneLoader.Set(ViewGlobalController.SelectItemView, "ItemPrefab", itemSlot.gameObject);
+            views.Add(itemSlot);
+
             // The NPC dialog's phrases are buttons with their text.
             var dialog = View<DialogUIViewLogic>("DialogView");
             var phraseRow = SceneLoader.Create<Button>("PhrasePrefab", SceneLoader.Prefabs.transform);

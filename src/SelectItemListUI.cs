@@ -97,7 +97,8 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
         }
         else
         {
-            _itemSelectedButtonTitle = _itemSelectedButton.GetComponentInChildren<Text>();
+            // A button the last InitPanel hid finds none, so the caption found before is kept.
+            _itemSelectedButtonTitle = _itemSelectedButton.GetComponentInChildren<Text>() ?? _itemSelectedButtonTitle;
             if (!_itemSelectedButtonTitle)
             {
                 Debug.Log("_itemSelectedButtonTitle is not set.");
@@ -282,9 +283,9 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
                     SqlAdapter.Item currentItem = SqlAdapter.StaticValues.GetItemFromStaticData(_currentItemList[i].ItemName);
                     if (currentItem != null)
                     {
-                        // Ship icons are looked up by the ship view type at the same index i in
-                        // ShipStatic, not by the item name.
-                        SpriteHelper.LoadPicture(_spriteType, SpriteHelper.ItemSpriteName(currentItem.Group == ItemGroupEnum.Ships ? ("Ship" + SqlAdapter.StaticValues.ShipStatic[i].ItemShipValue.ViewType) : _currentItemList[i].ItemName, currentItem.Group.ToString()), itemUI.SlotButtonImage);
+                        // Ship icons are looked up by the ship's own view type, not by the item
+                        // name.
+                        SpriteHelper.LoadPicture(_spriteType, SpriteHelper.ItemSpriteName(currentItem.Group == ItemGroupEnum.Ships ? ("Ship" + currentItem.ItemShipValue.ViewType) : _currentItemList[i].ItemName, currentItem.Group.ToString()), itemUI.SlotButtonImage);
                         if (currentItem.ItemSkill != null || currentItem.ItemProductionScheme != null)
                         {
                             // For skills and production schemes only the part of the name before

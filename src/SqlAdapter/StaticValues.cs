@@ -27,14 +27,6 @@ namespace SqlAdapter
         }
 
         /// <summary>
-        /// The ship items of the static data, in their order there.
-        /// </summary>
-        public static List<Item> ShipStatic
-        {
-            get { return Items.Where(item => item.Group == ItemGroupEnum.Ships).ToList(); }
-        }
-
-        /// <summary>
         /// The static item of that name, or null. A skill is also found by its name cut at '#'
         /// ("Drones" finds "Drones#skills#"), the name the skill info tabs and the user skills use.
         /// </summary>

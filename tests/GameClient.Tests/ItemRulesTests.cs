@@ -71,7 +71,6 @@ namespace GameClient.Tests
             Assert.True(DronesRules.IsDrone(ItemGroupEnum.LightLaserDrone));
             Assert.False(DronesRules.IsDrone(ItemGroupEnum.DronesController));
             Assert.Equal("корабль игрока, корабль пирата, дрон", TextHelper.GetTargetsTextForDroneType(ItemGroupEnum.LightLaserDrone));
-            Assert.Equal(new[] { 1, 2 }, StaticValues.ShipStatic.Select(s => s.ItemShipValue.ViewType));
 
             Assert.Equal(5d, MathHelper.GetDistanceBetweenTwoPoints(1, 1, 4, 5));
             Assert.True(MathHelper.CheckPointOnCircle(10, 10, 10, 11.05, 1.07));

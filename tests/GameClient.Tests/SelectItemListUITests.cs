@@ -21,25 +21,11 @@ namespace GameClient.Tests
             EngineLoop.Reset();
             MainDataModel.UserSkills = new List<UserSkill>();
             MainController.AlertList.Clear();
-            _panel = Scene.Add<SelectItemListUI>("SelectItem", null, false);
-            var slot = Scene.Add<ItemUI>("Slot");
-            Scene.Part<Image>(slot, "SlotButtonImage");
-            Scene.Part<Image>(slot, "BackgroundImage");
-            Scene.ButtonPart(slot, "SlotButton");
-            slot.CountBackground = Scene.Object("CountBackground", slot.transform);
-            slot.CountText = Scene.Add<Text>("Count", slot.CountBackground.transform);
-            Scene.Part<Text>(slot, "EquipmentLevelText");
-            Scene.Set(_panel, "ItemPrefab", slot.gameObject);
-            _form = Scene.Object("Form", _panel.transform).GetComponent<RectTransform>();
+            // The picker as the example's scene holds it.
+            Example.GameScene.Build("127.0.0.1:1", "127.0.0.1:1", "pilot", 0);
+            _panel = (SelectItemListUI)ViewGlobalController.SelectItemView;
+            _form = Scene.Get<GameObject>(_panel, "ItemsForm").GetComponent<RectTransform>();
             _form.sizeDelta = new Vector2(500, 436);
-            Scene.Set(_panel, "ItemsForm", _form.gameObject);
-            foreach (var text in new[] { "_infoTextForItemSelectingPanel", "_titleForItemSelectingPanel", "_itemCountText", "_notFoundText" })
-            {
-                Scene.Part<Text>(_panel, text);
-            }
-            Scene.ButtonPart(_panel, "_itemSelectedButton");
-            Scene.ButtonPart(_panel, "_itemInfoButton");
-            ViewGlobalController.SelectItemView = _panel;
         }
 
         private ItemUI[] Open(bool needSkillIgnore, params string[] names)
@@ -92,10 +78,15 @@ namespace GameClient.Tests
         }
 
         [Fact]
-        public void IgnoredSkillsSendACopyOfTheEntry()
+        public void IgnoredSkillsSendACopyOfTheEntryAndAClosedPickerOpensAgainWithShipIcons()
         {
-            var slots = Open(true, "Ore1", "Drones#skills#");
+            Open(true, "Ore1");
+            _panel.Close();
+            Open(true, "Drones#skills#", "Frigate", "Shuttle");
+            Scene.Frames(1);
+            var slots = _form.GetComponentsInChildren<ItemUI>();
 
+            Assert.Equal(new[] { "Equipment/Ship2", "Equipment/Ship1" }, new[] { slots[2].SlotButtonImage.sprite.Path, slots[3].SlotButtonImage.sprite.Path });
             slots[1].SlotButton.onClick.Invoke();
             _panel.Send();
 
