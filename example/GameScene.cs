@@ -77,6 +77,7 @@ namespace Example
             var needSkills = SceneLoader.Create<NeedSkillsTabUI>("InfoNeedSkillsTabView", tabs.transform);
             var skillRow = SceneLoader.Create<ParametersItemUI>("SkillRowPrefab", SceneLoader.Prefabs.transform);
             SceneLoader.Set(needSkills, "_listItemPrefab", skillRow.gameObject);
+            SceneLoader.Set(parameters, "_listItemPrefab", skillRow.gameObject);
             ViewGlobalController.InfoDescriptionTabView = description;
             ViewGlobalController.InfoParametersTabView = parameters;
             ViewGlobalController.InfoNeedSkillsTabView = needSkills;
@@ -89,6 +90,17 @@ namespace Example
             SceneLoader.Set(tabs, "_tabTitleButtons", titles);
             views.AddRange(new Component[] { tabs, description, parameters, needSkills, skillRow });
             views.AddRange(titles);
+
+            // The item picker's slots carry the parts the picker fills.
+            var itemSlot = SceneLoader.Create<ItemUI>("ItemSlotPrefab", SceneLoader.Prefabs.transform);
+            SceneLoader.Set(ViewGlobalController.SelectItemView, "ItemPrefab", itemSlot.gameObject);
+            views.Add(itemSlot);
+
+            // The NPC dialog's phrases are buttons with their text.
+            var dialog = View<DialogUIViewLogic>("DialogView");
+            var phraseRow = SceneLoader.Create<Button>("PhrasePrefab", SceneLoader.Prefabs.transform);
+            SceneLoader.Create<Text>("Phrase", phraseRow.transform);
+            SceneLoader.Set(dialog, "_listItemPrefab", phraseRow.gameObject);
 
             // The start, with its settings and the views the login client opens.
             SceneLoader.Set(start, "_loginServerAddress", loginServerAddress);

@@ -37,6 +37,7 @@ internal class MainObjectScript : MonoBehaviour
     private readonly List<ContainerLogic> _containerObjects = new List<ContainerLogic>();
     private readonly List<AsteroidLogic> _asteroidObjects = new List<AsteroidLogic>();
     private readonly List<StationLogic> _stationObjects = new List<StationLogic>();
+    private bool _isVotingViewInitialised;
 
     public static GameObject GlobalInstanceObjects;
     public static List<ShipLogic> ShipObjectList = new List<ShipLogic>();
@@ -58,9 +59,13 @@ internal class MainObjectScript : MonoBehaviour
     /// </summary>
     public static bool IsNeedCreateCharacter { get; set; }
     /// <summary>
-    /// Set by the login client when the vote list arrived: the voting view redraws.
+    /// Set by the login client when the vote list arrived: the voting view shows it.
     /// </summary>
     public static bool IsNeedVotingUpdate { get; set; }
+    /// <summary>
+    /// Set by the app client when a dialog node arrived: the dialog view opens and redraws.
+    /// </summary>
+    public static bool IsNeedDialogUpdate { get; set; }
 
     private void OnEnable()
     {
@@ -137,6 +142,7 @@ internal class MainObjectScript : MonoBehaviour
     {
         UpdateAlerts();
         UpdateLoginViews();
+        UpdateDialogView();
         UpdateLocationObjects();
         Hits.UpdateHitList();
     }
@@ -172,8 +178,35 @@ internal class MainObjectScript : MonoBehaviour
         if (IsNeedVotingUpdate)
         {
             IsNeedVotingUpdate = false;
-            _votingView.NeedUpdate = true;
+            _votingView.SetActive(true);
+            if (_isVotingViewInitialised)
+            {
+                _votingView.NeedUpdate = true;
+            }
+            else
+            {
+                _isVotingViewInitialised = true;
+                _votingView.InitVotingPanel();
+            }
         }
+    }
+
+    /// <summary>
+    /// Opens the dialog view on the node the app server sent and has it draw the node; a null
+    /// node has the view end the dialog itself.
+    /// </summary>
+    private void UpdateDialogView()
+    {
+        if (!IsNeedDialogUpdate || !ViewGlobalController.DialogView)
+        {
+            return;
+        }
+        IsNeedDialogUpdate = false;
+        if (MainDataModel.CurrentDialog != null)
+        {
+            ViewGlobalController.CloseCurrentAndOpenNewUI(ViewGlobalController.CurrentView, ViewGlobalController.DialogView);
+        }
+        ((DialogUIViewLogic)ViewGlobalController.DialogView).NeedUpdateDialog = true;
     }
 
     /// <summary>
