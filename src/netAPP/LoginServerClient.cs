@@ -47,7 +47,9 @@ namespace netAPP
             get
             {
                 TcpClient tcp = _tcp;
-                return tcp != null && tcp.Connected;
+                // A closed client has no socket, and Mono's Connected then throws.
+                Socket socket = tcp == null ? null : tcp.Client;
+                return socket != null && socket.Connected;
             }
         }
 

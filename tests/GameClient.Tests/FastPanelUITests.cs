@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
@@ -112,31 +115,56 @@ namespace GameClient.Tests
         [Fact]
         public void OfflineShowsRedAndReconnectsAndTheServerClockShowsOnceASecond()
         {
-            ServerTime.Offset = TimeSpan.FromHours(3);
-            using (var server = new LoopbackServer())
+            // The server clock at 15:42: the panel shows the 24-hour clock.
+            ServerTime.Offset = DateTime.Today.AddHours(15.7) - DateTime.Now;
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            // The login server is down at start, and again after the link is lost: each time the
+            // panel shows red, retries at the pace set, and logs in once the server is up.
+            MainController.LoginClient = new netAPP.LoginServerClient(null, -1);
+            MainController.LoginClient.start("127.0.0.1:" + port);
+            _panel.SetActive(true);
+            for (var run = 0; run < 2; run++)
             {
-                server.ConnectLoginClient();
-                _panel.SetActive(true);
-                Scene.Frames(1);
-                var shown = _clock.text;
-
-                Assert.Equal(DateTime.Now.AddHours(3).ToString("hh:mm"), shown.Substring(0, 5));
-
-                MainController.LoginClient.stop();
-                ServerTime.Offset = TimeSpan.FromHours(5);
-                Scene.Frames(1, 0.5f);
+                Thread.Sleep(300);
+                Scene.Frames(2, 0.3f);
+                while (netAPP.LoginServerClient.Reconnecting)
+                {
+                    Thread.Sleep(10);
+                }
 
                 Assert.True(_online.gameObject.activeSelf);
                 Assert.Equal(Color.red, _online.color);
                 Assert.True(netAPP.LoginServerClient.TimeForNextReconnect > DateTime.Now);
-                server.Next(CommandEnum.Login);
-                Assert.Equal(shown, _clock.text);
 
-                Scene.Frames(1, 0.6f);
+                using (var server = new LoopbackServer(port))
+                {
+                    Thread.Sleep(300);
+                    Scene.Frames(1, 0.3f);
+                    Assert.Empty(server.Commands);
 
-                Assert.False(_online.gameObject.activeSelf);
-                Assert.Equal(DateTime.Now.AddHours(5).ToString("hh"), _clock.text.Substring(0, 2));
+                    netAPP.LoginServerClient.TimeForNextReconnect = DateTime.Now.AddSeconds(-1);
+                    Scene.Frames(1, 0.3f);
+                    server.Next(CommandEnum.Login);
+                    Scene.Frames(1, 0.3f);
+
+                    Assert.False(_online.gameObject.activeSelf);
+                }
             }
+            // The clock runs on, once a second.
+            var shown = _clock.text;
+            ServerTime.Offset += TimeSpan.FromHours(2);
+            Scene.Frames(1, 0.5f);
+
+            Assert.Equal("15:42", shown.Substring(0, 5));
+            Assert.Equal(shown, _clock.text);
+
+            Scene.Frames(1, 0.5f);
+
+            Assert.Equal("17:42", _clock.text.Substring(0, 5));
+            MainController.LoginClient.stop();
         }
     }
 }

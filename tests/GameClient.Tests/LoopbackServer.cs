@@ -19,7 +19,7 @@ namespace GameClient.Tests
     /// </summary>
     internal sealed class LoopbackServer : IDisposable
     {
-        private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener _listener;
         private readonly BlockingCollection<Tuple<CommandEnum, string>> _frames = new BlockingCollection<Tuple<CommandEnum, string>>();
         private readonly ConcurrentQueue<Tuple<CommandEnum, string>> _received = new ConcurrentQueue<Tuple<CommandEnum, string>>();
         private readonly Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>> _answers = new Dictionary<CommandEnum, List<Tuple<CommandEnum, string>>>();
@@ -29,8 +29,9 @@ namespace GameClient.Tests
         private netAPP.LoginServerClient _loginClient;
         private DateTime _appClientHandshakeEnd;
 
-        internal LoopbackServer()
+        internal LoopbackServer(int port = 0)
         {
+            _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             new Thread(Receive) { IsBackground = true }.Start();
         }
