@@ -283,9 +283,8 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
         {
             nextTime = Time.time + pauseTime;
             _currentTime = SqlAdapter.DataSource.Source.GetServerTime(DateTime.Now);
-            // The "hh" format is the 12-hour clock with no AM/PM marker, so 13:05:00 shows as
-            // 01:05:00.
-            _timerText.text = _currentTime.ToString("hh:mm:ss");
+            // The 24-hour clock: 13:05:00 shows as 13:05:00.
+            _timerText.text = _currentTime.ToString("HH:mm:ss");
         }
     }
 

@@ -1092,7 +1092,7 @@ namespace netAPP
             }
             catch (Exception ex)
             {
-                string serverTime = SqlAdapter.DataSource.Source.GetServerTime(DateTime.Now).ToString("hh:mm:ss");
+                string serverTime = SqlAdapter.DataSource.Source.GetServerTime(DateTime.Now).ToString("HH:mm:ss");
                 MainController.AlertList.Add(new AlertData()
                 {
                     Title = "Ошибка!",

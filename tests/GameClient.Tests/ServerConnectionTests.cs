@@ -196,6 +196,7 @@ namespace GameClient.Tests
         {
             var app = NewServer();
             app.ConnectAppClient();
+            ServerTime.Offset = DateTime.Today.AddHours(15.7) - DateTime.Now;
 
             app.Send(CommandEnum.GetAsteroids, "{not json");
             Until(() => app.Closed);
@@ -203,7 +204,9 @@ namespace GameClient.Tests
             var alert = MainController.AlertList.Single();
             Assert.Equal("Ошибка!", alert.Title);
             Assert.Equal("Ошибка сети с внутренним кодом +" + (int)CommandEnum.GetAsteroids, alert.Text);
-            Assert.Contains(":GetAsteroids:Newtonsoft.Json.", JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack)));
+            var feedBack = JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack));
+            Assert.StartsWith("15:42:", feedBack);
+            Assert.Contains(":GetAsteroids:Newtonsoft.Json.", feedBack);
             Assert.False(MainController.AppServerClient.work);
         }
 
