@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 /// <summary>
@@ -14,9 +15,10 @@ internal static class MainController
     public static netAPP.LoginServerClient LoginClient;
 
     /// <summary>
-    /// Queue of the alerts that the alert view shows one after another.
+    /// Queue of the alerts that the alert view shows one after another. The server clients add to
+    /// it on their reader threads, so it is a thread-safe queue (first in, first out).
     /// </summary>
-    public static List<AlertData> AlertList = new List<AlertData>();
+    public static BlockingCollection<AlertData> AlertList = new BlockingCollection<AlertData>();
 
     /// <summary>
     /// True while an alert is shown; cleared when it closes.

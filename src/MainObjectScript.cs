@@ -146,12 +146,11 @@ internal class MainObjectScript : MonoBehaviour
     /// </summary>
     private void UpdateAlerts()
     {
-        if (MainController.AlertViewState || MainController.AlertList.Count == 0 || !ViewGlobalController.AlertView)
+        AlertData alertData;
+        if (MainController.AlertViewState || !ViewGlobalController.AlertView || !MainController.AlertList.TryTake(out alertData))
         {
             return;
         }
-        var alertData = MainController.AlertList[0];
-        MainController.AlertList.RemoveAt(0);
         MainController.AlertViewState = true;
         // Shown first, so that its OnEnable has found the button captions that InitAlert fills.
         ViewGlobalController.AlertView.SetActive(true);

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using SqlAdapter;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -21,7 +24,7 @@ namespace GameClient.Tests
         {
             EngineLoop.Reset();
             AlertUI.ResultValue = string.Empty;
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             MainController.AlertViewState = false;
             var window = Scene.Object("AlertView", null, false);
             _alert = window.AddComponent<AlertUI>();
@@ -127,6 +130,27 @@ namespace GameClient.Tests
             Assert.True(_yes.gameObject.activeSelf);
             Assert.True(MainController.AlertViewState);
             Assert.Empty(MainController.AlertList);
+
+            // The app client's reader thread queues the server's errors while the frames show them.
+            _alert.CloseAlert();
+            var sent = Enumerable.Range(0, 600).Select(i => "Ошибка " + i).ToList();
+            var shown = new List<string>();
+            using (var app = new LoopbackServer())
+            {
+                app.ConnectAppClient();
+                new Thread(() => sent.ForEach(text => app.Send(CommandEnum.Error, "\"" + text + "\""))).Start();
+                var deadline = System.DateTime.Now.AddSeconds(10);
+                while (System.DateTime.Now < deadline && shown.Count < sent.Count)
+                {
+                    Scene.Frames(1);
+                    if (MainController.AlertViewState)
+                    {
+                        shown.Add(_text.text);
+                        _alert.CloseAlert();
+                    }
+                }
+            }
+            Assert.Equal(sent, shown);
             MainObjectScript.Exit();
             MainController.LoginClient = null;
         }

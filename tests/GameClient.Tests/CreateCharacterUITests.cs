@@ -17,7 +17,7 @@ namespace GameClient.Tests
         public CreateCharacterUITests()
         {
             EngineLoop.Reset();
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             CreateCharacterUIViewLogic.IsFailedCharacterCreate = false;
             LoginUIViewLogic.NewStateIsSelectCharacter = false;
             MainController.GameState = GameStateEnum.SelectCharacterMenu;

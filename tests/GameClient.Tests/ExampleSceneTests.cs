@@ -23,7 +23,7 @@ namespace GameClient.Tests
         {
             EngineLoop.Reset();
             MainController.GameState = GameStateEnum.SelectCharacterMenu;
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             MainController.AlertViewState = false;
             MainController.Route = new List<string>();
             MainDataModel.PlayerShip = null;

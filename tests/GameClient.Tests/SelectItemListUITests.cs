@@ -20,7 +20,7 @@ namespace GameClient.Tests
         {
             EngineLoop.Reset();
             MainDataModel.UserSkills = new List<UserSkill>();
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             _panel = Scene.Add<SelectItemListUI>("SelectItem", null, false);
             var slot = Scene.Add<ItemUI>("Slot");
             Scene.Part<Image>(slot, "SlotButtonImage");

@@ -24,7 +24,7 @@ namespace GameClient.Tests
         public ServerConnectionTests()
         {
             EngineLoop.Reset();
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             MainController.AppServerClient = null;
             MainController.LoginClient = null;
             MainController.IsValidVersion = false;

@@ -25,7 +25,7 @@ namespace GameClient.Tests
             Hits.SetHitsComponent(new HitsTextComponent[0]);
             Hits.CurrentNewHitsList.Clear();
             MainController.GameState = GameStateEnum.GameOnSpace;
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             MainDataModel.Ships = new List<ShipBasic>();
             MainDataModel.Drones = new List<Drone>();
             MainDataModel.Wrecks = new List<Wreck>();
