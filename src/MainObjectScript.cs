@@ -179,10 +179,27 @@ internal class MainObjectScript : MonoBehaviour
     /// Makes the scene objects for what the model holds, under GlobalInstanceObjects: the
     /// player's ship once CreatePlayerShip is set, the other ships, drones, wrecks, containers,
     /// asteroids and the station. Data marked "#remove_#" leaves the model, and an object whose
-    /// data the model no longer holds is destroyed. A reset of the instance builds them all anew.
+    /// data the model no longer holds is destroyed. A new location takes the old location's
+    /// objects out of the model. A reset of the instance builds them all anew.
     /// </summary>
     private void UpdateLocationObjects()
     {
+        if (MainDataModel.NeedLoadLocation != null)
+        {
+            // The old location's objects are those the scene shows; what the app server has sent
+            // for the new location since has no object yet and stays.
+            MainDataModel.NeedLoadLocation = null;
+            RemoveShown(MainDataModel.Ships, ShipObjectList, s => s.ThisShip);
+            RemoveShown(MainDataModel.Drones, _droneObjects, d => d.ThisDrone);
+            RemoveShown(MainDataModel.Wrecks, WreckObjectList, w => w.ThisObject);
+            RemoveShown(MainDataModel.Containers, _containerObjects, c => c.ThisObject);
+            RemoveShown(MainDataModel.Asteroids, _asteroidObjects, a => a.ThisObject);
+            if (_stationObjects.Any(s => ReferenceEquals(s.ThisStation, MainDataModel.CurrentStation)))
+            {
+                MainDataModel.CurrentStation = null;
+            }
+            TargetUI.NeedUpdateTarget = true;
+        }
         if (MainPlayerController.NeedResetInstans)
         {
             MainPlayerController.NeedResetInstans = false;
@@ -296,6 +313,14 @@ internal class MainObjectScript : MonoBehaviour
             newObject.gameObject.SetActive(true);
             objects.Add(newObject);
         }
+    }
+
+    /// <summary>
+    /// Takes out of the model the data that the objects show.
+    /// </summary>
+    private static void RemoveShown<TData, TObject>(List<TData> data, List<TObject> objects, System.Func<TObject, object> dataOf)
+    {
+        data.RemoveAll(d => objects.Any(o => ReferenceEquals(d, dataOf(o))));
     }
 
     /// <summary>

@@ -107,6 +107,16 @@ namespace GameClient.Tests
             Assert.Same(ViewGlobalController.InSpaceView, ViewGlobalController.CurrentView);
             Assert.Equal(new[] { "2", "4", "5" }, MainController.Route);
             Assert.Empty(MainController.AlertList);
+
+            // A new location: the old one's asteroid leaves; the one sent right after stays.
+            app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 1 } }));
+            Until(() => Asteroids().Contains(1));
+            app.Send(CommandEnum.ChangeInstanse, Json(new Character { InstanceID = 11 }));
+            app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 2 } }));
+            Until(() => Asteroids().SequenceEqual(new[] { 2 }));
+
+            Assert.Equal(new[] { 2 }, MainDataModel.Asteroids.Select(a => a.Id));
+            Assert.Equal(11, MainDataModel.CurrentCharacter.InstanceID);
         }
 
         [Fact]
@@ -254,6 +264,14 @@ namespace GameClient.Tests
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The ids of the asteroids that the scene shows.
+        /// </summary>
+        private static int[] Asteroids()
+        {
+            return MainObjectScript.InstanceObjectList.Select(o => o.GetComponent<AsteroidLogic>()).Where(a => a).Select(a => a.ThisObject.Id).ToArray();
         }
 
         private static string Json(object data)
