@@ -172,6 +172,19 @@ namespace netAPP
             }
         }
 
+        /// <summary>
+        /// Enters the game with the character at characterNumber in the account's character list:
+        /// starts the app client, which selects that character.
+        /// </summary>
+        internal void EnterGame(int characterNumber)
+        {
+            SelectCharacterUIViewLogic.SelectedCharacterNumber = characterNumber;
+            IsWaitingForNewInstanceConnect = true;
+            MainController.AppServerClient.start(_appServerAddress);
+            IsAppClientStarted = true;
+            IsWaitingForNewInstanceConnect = false;
+        }
+
         private void update(CommandEnum cmd, string data)
         {
             try
@@ -182,11 +195,7 @@ namespace netAPP
                         MainDataModel.CharacterList = JsonConvert.DeserializeObject<List<Character>>(data);
                         if (_characterNumber >= 0 && _characterNumber < MainDataModel.CharacterList.Count)
                         {
-                            SelectCharacterUIViewLogic.SelectedCharacterNumber = _characterNumber;
-                            IsWaitingForNewInstanceConnect = true;
-                            MainController.AppServerClient.start(_appServerAddress);
-                            IsAppClientStarted = true;
-                            IsWaitingForNewInstanceConnect = false;
+                            EnterGame(_characterNumber);
                         }
                         else if (MainDataModel.CharacterList.Count == 0)
                         {

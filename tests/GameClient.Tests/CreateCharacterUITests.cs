@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Newtonsoft.Json;
 using SqlAdapter;
 using UnityEngine;
@@ -39,7 +40,8 @@ namespace GameClient.Tests
             {
                 Part<Text>(field, window);
             }
-            ViewGlobalController.SelectCharacterView = Scene.Add<BaseUIViewLogic>("SelectCharacterView", null, false);
+            ViewGlobalController.SelectCharacterView = Scene.Add<SelectCharacterUIViewLogic>("SelectCharacterView", null, false);
+            Example.SceneLoader.Fill(ViewGlobalController.SelectCharacterView);
             window.SetActive(true);
             ViewGlobalController.CurrentView = _view;
         }
@@ -113,13 +115,35 @@ namespace GameClient.Tests
             Assert.False(Shown("_startStoryPanel"));
             Assert.Equal(2, MainController.AlertList.Count);
 
-            using (var server = new LoopbackServer())
+            using (var login = new LoopbackServer())
+            using (var app = new LoopbackServer())
             {
-                server.ConnectLoginClient();
+                login.Answer(CommandEnum.CharСreation, CommandEnum.AddChar, new Character { Name = "Новичок" });
+                MainDataModel.CharacterList = new List<Character>();
+                MainController.AppServerClient = new netAPP.AppServerClient();
+                MainController.LoginClient = new netAPP.LoginServerClient(app.Address, -1);
+                MainController.LoginClient.start(login.Address);
+                login.Next(CommandEnum.Login);
                 _view.CreateCharacter();
 
-                var sent = JsonConvert.DeserializeObject<CreateCharacter>(server.Next(CommandEnum.CharСreation));
+                var sent = JsonConvert.DeserializeObject<CreateCharacter>(login.Next(CommandEnum.CharСreation));
                 Assert.Equal(new object[] { Text("_nameInputFieldStory"), 22, 6 }, new object[] { sent.CharacterName, sent.AvatarId, sent.StartClass });
+
+                // The created character shows in the selection view; choosing it enters the game with it.
+                for (var i = 0; i < 100 && !ViewGlobalController.SelectCharacterView.isActiveAndEnabled; i++)
+                {
+                    Thread.Sleep(20);
+                    Scene.Frames(1);
+                }
+                Scene.Frames(1);
+                var item = ViewGlobalController.SelectCharacterView.GetComponentsInChildren<Button>().Single();
+                Assert.Equal("Новичок", item.GetComponentInChildren<Text>().text);
+                item.onClick.Invoke();
+
+                Assert.Equal("\"Новичок\"", app.Next(CommandEnum.CharSelection));
+                Assert.Equal(0, SelectCharacterUIViewLogic.SelectedCharacterNumber);
+                MainController.AppServerClient.stop();
+                MainController.LoginClient.stop();
             }
 
             _view.Back();
