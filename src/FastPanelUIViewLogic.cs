@@ -283,7 +283,7 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
         {
             nextTime = Time.time + pauseTime;
             _currentTime = SqlAdapter.DataSource.Source.GetServerTime(DateTime.Now);
-            // The 24-hour clock: 13:05:00 shows as 13:05:00.
+            // The 24-hour clock: 13:05:00 shows as 13:05:00, not 01:05:00.
             _timerText.text = _currentTime.ToString("HH:mm:ss");
         }
     }
