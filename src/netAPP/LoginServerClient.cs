@@ -47,7 +47,9 @@ namespace netAPP
             get
             {
                 TcpClient tcp = _tcp;
-                return tcp != null && tcp.Connected;
+                // A closed client has no socket, and Mono's Connected then throws.
+                Socket socket = tcp == null ? null : tcp.Client;
+                return socket != null && socket.Connected;
             }
         }
 
@@ -170,6 +172,19 @@ namespace netAPP
             }
         }
 
+        /// <summary>
+        /// Enters the game with the character at characterNumber in the account's character list:
+        /// starts the app client, which selects that character.
+        /// </summary>
+        internal void EnterGame(int characterNumber)
+        {
+            SelectCharacterUIViewLogic.SelectedCharacterNumber = characterNumber;
+            IsWaitingForNewInstanceConnect = true;
+            MainController.AppServerClient.start(_appServerAddress);
+            IsAppClientStarted = true;
+            IsWaitingForNewInstanceConnect = false;
+        }
+
         private void update(CommandEnum cmd, string data)
         {
             try
@@ -182,11 +197,7 @@ namespace netAPP
                         VotingUI.SendUpdateVotingCommand();
                         if (_characterNumber >= 0 && _characterNumber < MainDataModel.CharacterList.Count)
                         {
-                            SelectCharacterUIViewLogic.SelectedCharacterNumber = _characterNumber;
-                            IsWaitingForNewInstanceConnect = true;
-                            MainController.AppServerClient.start(_appServerAddress);
-                            IsAppClientStarted = true;
-                            IsWaitingForNewInstanceConnect = false;
+                            EnterGame(_characterNumber);
                         }
                         else if (MainDataModel.CharacterList.Count == 0)
                         {

@@ -20,7 +20,7 @@ namespace GameClient.Tests
         {
             EngineLoop.Reset();
             MainDataModel.UserSkills = new List<UserSkill>();
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             // The picker as the example's scene holds it.
             Example.GameScene.Build("127.0.0.1:1", "127.0.0.1:1", "pilot", 0);
             _panel = (SelectItemListUI)ViewGlobalController.SelectItemView;

@@ -23,7 +23,7 @@ namespace GameClient.Tests
         public ServerConnectionTests()
         {
             EngineLoop.Reset();
-            MainController.AlertList.Clear();
+            MainController.AlertList = new System.Collections.Concurrent.BlockingCollection<AlertData>();
             MainController.AppServerClient = null;
             MainController.LoginClient = null;
             MainController.IsValidVersion = false;
@@ -106,6 +106,16 @@ namespace GameClient.Tests
             Assert.Same(ViewGlobalController.InSpaceView, ViewGlobalController.CurrentView);
             Assert.Equal(new[] { "2", "4", "5" }, MainController.Route);
             Assert.Empty(MainController.AlertList);
+
+            // A new location: the old one's asteroid leaves; the one sent right after stays.
+            app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 1 } }));
+            Until(() => Asteroids().Contains(1));
+            app.Send(CommandEnum.ChangeInstanse, Json(new Character { InstanceID = 11 }));
+            app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 2 } }));
+            Until(() => Asteroids().SequenceEqual(new[] { 2 }));
+
+            Assert.Equal(new[] { 2 }, MainDataModel.Asteroids.Select(a => a.Id));
+            Assert.Equal(11, MainDataModel.CurrentCharacter.InstanceID);
         }
 
         [Fact]
@@ -189,6 +199,7 @@ namespace GameClient.Tests
         {
             var app = NewServer();
             app.ConnectAppClient();
+            ServerTime.Offset = DateTime.Today.AddHours(15.7) - DateTime.Now;
 
             app.Send(CommandEnum.GetAsteroids, "{not json");
             Until(() => app.Closed);
@@ -196,7 +207,9 @@ namespace GameClient.Tests
             var alert = MainController.AlertList.Single();
             Assert.Equal("Ошибка!", alert.Title);
             Assert.Equal("Ошибка сети с внутренним кодом +" + (int)CommandEnum.GetAsteroids, alert.Text);
-            Assert.Contains(":GetAsteroids:Newtonsoft.Json.", JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack)));
+            var feedBack = JsonConvert.DeserializeObject<string>(app.Payload(CommandEnum.FeedBack));
+            Assert.StartsWith("15:42:", feedBack);
+            Assert.Contains(":GetAsteroids:Newtonsoft.Json.", feedBack);
             Assert.False(MainController.AppServerClient.work);
         }
 
@@ -243,6 +256,14 @@ namespace GameClient.Tests
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The ids of the asteroids that the scene shows.
+        /// </summary>
+        private static int[] Asteroids()
+        {
+            return MainObjectScript.InstanceObjectList.Select(o => o.GetComponent<AsteroidLogic>()).Where(a => a).Select(a => a.ThisObject.Id).ToArray();
         }
 
         private static string Json(object data)
