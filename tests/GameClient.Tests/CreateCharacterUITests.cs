@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Newtonsoft.Json;
 using SqlAdapter;
 using UnityEngine;
@@ -130,11 +129,7 @@ namespace GameClient.Tests
                 Assert.Equal(new object[] { Text("_nameInputFieldStory"), 22, 6 }, new object[] { sent.CharacterName, sent.AvatarId, sent.StartClass });
 
                 // The created character shows in the selection view; choosing it enters the game with it.
-                for (var i = 0; i < 100 && !ViewGlobalController.SelectCharacterView.isActiveAndEnabled; i++)
-                {
-                    Thread.Sleep(20);
-                    Scene.Frames(1);
-                }
+                Scene.Until(() => ViewGlobalController.SelectCharacterView.isActiveAndEnabled);
                 Scene.Frames(1);
                 var item = ViewGlobalController.SelectCharacterView.GetComponentsInChildren<Button>().Single();
                 Assert.Equal("Новичок", item.GetComponentInChildren<Text>().text);

@@ -152,11 +152,7 @@ namespace GameClient.Tests
                 Assert.False(Scene.Get<GameObject>(view, "_loadingPanel").activeSelf);
 
                 server.Send(CommandEnum.GetDialog, "null");
-                for (var frames = 0; view.gameObject.activeSelf && frames < 100; frames++)
-                {
-                    Scene.Frames(1);
-                    System.Threading.Thread.Sleep(20);
-                }
+                Scene.Until(() => !view.gameObject.activeSelf);
                 Assert.False(view.gameObject.activeSelf);
                 Assert.Same(ViewGlobalController.StationOnlyDockView, ViewGlobalController.CurrentView);
             }
@@ -168,11 +164,7 @@ namespace GameClient.Tests
         /// </summary>
         private static Button[] Phrases(DialogUIViewLogic view, params string[] texts)
         {
-            for (var frames = 0; frames < 100 && !view.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text).SequenceEqual(texts); frames++)
-            {
-                Scene.Frames(1);
-                System.Threading.Thread.Sleep(20);
-            }
+            Scene.Until(() => view.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text).SequenceEqual(texts));
             Assert.Equal(texts, view.GetComponentsInChildren<Button>().Select(b => b.GetComponentInChildren<Text>().text));
             return view.GetComponentsInChildren<Button>();
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using Example;
 using SqlAdapter;
 using UnityEngine;
@@ -57,13 +56,7 @@ namespace GameClient.Tests
             _app.Answer(CommandEnum.CharSelection, CommandEnum.Error, "Перезапуск сервера");
 
             var screen = GameScene.Build(_login.Address, _app.Address, "pilot", 0);
-            var deadline = DateTime.Now.AddSeconds(5);
-            while (Texts(screen, "ChatView").Length == 0 || Texts(screen, "AlertView").Length == 0)
-            {
-                Assert.True(DateTime.Now < deadline, "Timed out.");
-                EngineLoop.RunFrame(0.05f);
-                Thread.Sleep(20);
-            }
+            Scene.Until(() => Texts(screen, "ChatView").Length > 0 && Texts(screen, "AlertView").Length > 0);
 
             Assert.Equal(GameStateEnum.GameOnSpace, MainController.GameState);
             Assert.Contains("60/100", Texts(screen, "InSpaceView"));

@@ -1,6 +1,9 @@
+using System;
+using System.Threading;
 using Example;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 namespace GameClient.Tests
 {
@@ -42,6 +45,20 @@ namespace GameClient.Tests
         internal static void Set(object component, string field, object value)
         {
             SceneLoader.Set(component, field, value);
+        }
+
+        /// <summary>
+        /// Runs frames until done, failing after five seconds.
+        /// </summary>
+        internal static void Until(Func<bool> done)
+        {
+            var deadline = DateTime.Now.AddSeconds(5);
+            while (!done())
+            {
+                Assert.True(DateTime.Now < deadline, "Timed out.");
+                EngineLoop.RunFrame(0.05f);
+                Thread.Sleep(20);
+            }
         }
 
         internal static void Frames(int count, float deltaTime = 0.1f)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Newtonsoft.Json;
 using SqlAdapter;
 using UnityEngine;
@@ -83,7 +82,7 @@ namespace GameClient.Tests
             // A route planned before: it is worked out again from the character's system.
             MainController.Route = new List<string> { "1", "3", "4", "5" };
             StartScene(login, app, 1);
-            Until(() => MainDataModel.PlayerShip != null);
+            Scene.Until(() => MainDataModel.PlayerShip != null);
 
             Assert.Equal(new[] { CommandEnum.Version, CommandEnum.Login, CommandEnum.FeedBack }, login.Commands);
             Assert.Equal("{\"Name\":\"pilot\"}", login.Payload(CommandEnum.Login));
@@ -102,17 +101,17 @@ namespace GameClient.Tests
             Assert.Equal(new object[] { "Астра", "Ласточка", 7, 4, 200f, true }, new object[] { ship.CharacterName, ship.ShipName, ship.ShipId, ship.HangarNumber, ship.ShieldMax, ship.IsCurrentPlayer });
             Assert.Equal(new[] { 3d, -4d }, new[] { ship.Move.CurrentParameter.CurrentPosition.x, ship.Move.CurrentParameter.CurrentPosition.y });
             // The start takes the new ship in and the game goes on in space.
-            Until(() => MainController.GameState == GameStateEnum.GameOnSpace);
+            Scene.Until(() => MainController.GameState == GameStateEnum.GameOnSpace);
             Assert.Same(ViewGlobalController.InSpaceView, ViewGlobalController.CurrentView);
             Assert.Equal(new[] { "2", "4", "5" }, MainController.Route);
             Assert.Empty(MainController.AlertList);
 
             // A new location: the old one's asteroid leaves; the one sent right after stays.
             app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 1 } }));
-            Until(() => Asteroids().Contains(1));
+            Scene.Until(() => Asteroids().Contains(1));
             app.Send(CommandEnum.ChangeInstanse, Json(new Character { InstanceID = 11 }));
             app.Send(CommandEnum.GetAsteroids, Json(new[] { new Asteroid { Id = 2 } }));
-            Until(() => Asteroids().SequenceEqual(new[] { 2 }));
+            Scene.Until(() => Asteroids().SequenceEqual(new[] { 2 }));
 
             Assert.Equal(new[] { 2 }, MainDataModel.Asteroids.Select(a => a.Id));
             Assert.Equal(11, MainDataModel.CurrentCharacter.InstanceID);
@@ -127,7 +126,7 @@ namespace GameClient.Tests
             app.Answer(CommandEnum.Version, CommandEnum.Version, "0.0.1");
 
             StartScene(login, app, 0);
-            Until(() => MainController.AlertList.Count > 0);
+            Scene.Until(() => MainController.AlertList.Count > 0);
             var alert = MainController.AlertList.Single();
 
             Assert.Equal("Устаревшая версия клиента", alert.Title);
@@ -138,7 +137,7 @@ namespace GameClient.Tests
 
             Assert.True(Application.IsQuitRequested);
             Assert.False(MainController.LoginClient.CurrentOnlineStatus);
-            Until(() => login.Closed && app.Closed);
+            Scene.Until(() => login.Closed && app.Closed);
         }
 
         [Fact]
@@ -149,20 +148,20 @@ namespace GameClient.Tests
             login.Answer(CommandEnum.CharСreation, CommandEnum.AddChar, new Character { Name = "Новичок" });
 
             StartScene(login, NewServer(), 0);
-            Until(() => ViewGlobalController.CurrentView == _createView);
+            Scene.Until(() => ViewGlobalController.CurrentView == _createView);
 
             Assert.True(_createView.gameObject.activeSelf);
             Assert.Equal("Выход", Scene.Get<Text>(_createView, "_backButtonText").text);
             Assert.False(MainController.LoginClient.IsAppClientStarted);
 
             login.Send(CommandEnum.CharBad, "null");
-            Until(() => MainController.AlertList.Count > 0);
+            Scene.Until(() => MainController.AlertList.Count > 0);
 
             Assert.Equal("Ошибка создания персонажа.", MainController.AlertList.Single().Title);
 
             Scene.Get<InputField>(_createView, "_nameInputFieldStory").text = "Новичок";
             _createView.CreateCharacter();
-            Until(() => ViewGlobalController.CurrentView == ViewGlobalController.SelectCharacterView);
+            Scene.Until(() => ViewGlobalController.CurrentView == ViewGlobalController.SelectCharacterView);
 
             Assert.Contains("\"CharacterName\":\"Новичок\"", login.Payload(CommandEnum.CharСreation));
             Assert.Equal("Новичок", MainDataModel.CharacterList.Single().Name);
@@ -185,7 +184,7 @@ namespace GameClient.Tests
             {
                 Id = 201, IsNewObject = true, CharacterName = "Вега", ItemsForLoot = new List<CommonItem> { new CommonItem { ItemName = "Ore1", Count = 4 } }
             }));
-            Until(() => MainDataModel.Containers.Single().ItemsForLoot != null);
+            Scene.Until(() => MainDataModel.Containers.Single().ItemsForLoot != null);
 
             Assert.Equal(new[] { "Вега", "Орион" }, MainDataModel.Contacts.Select(c => c.CharacterName));
             Assert.Same(drone, MainDataModel.Drones.Single());
@@ -202,7 +201,7 @@ namespace GameClient.Tests
             ServerTime.Offset = DateTime.Today.AddHours(15.7) - DateTime.Now;
 
             app.Send(CommandEnum.GetAsteroids, "{not json");
-            Until(() => app.Closed);
+            Scene.Until(() => app.Closed);
 
             var alert = MainController.AlertList.Single();
             Assert.Equal("Ошибка!", alert.Title);
@@ -234,7 +233,7 @@ namespace GameClient.Tests
             View(main);
             _createView = Scene.Get<CreateCharacterUIViewLogic>(main, "_createCharacterView");
             main.gameObject.SetActive(true);
-            Until(() => MainController.LoginClient != null && MainController.LoginClient.CurrentOnlineStatus);
+            Scene.Until(() => MainController.LoginClient != null && MainController.LoginClient.CurrentOnlineStatus);
         }
 
         /// <summary>
@@ -269,20 +268,6 @@ namespace GameClient.Tests
         private static string Json(object data)
         {
             return JsonConvert.SerializeObject(data);
-        }
-
-        /// <summary>
-        /// Runs frames until done, failing after five seconds.
-        /// </summary>
-        private static void Until(Func<bool> done)
-        {
-            var deadline = DateTime.Now.AddSeconds(5);
-            while (!done())
-            {
-                Assert.True(DateTime.Now < deadline, "Timed out.");
-                EngineLoop.RunFrame(0.05f);
-                Thread.Sleep(20);
-            }
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Newtonsoft.Json;
 using SqlAdapter;
 using UnityEngine;
@@ -137,11 +136,7 @@ namespace GameClient.Tests
         private void Send(CommandEnum command, object data, Func<bool> done)
         {
             _server.Send(command, JsonConvert.SerializeObject(data));
-            for (var i = 0; i < 100 && !done(); i++)
-            {
-                Thread.Sleep(20);
-                Scene.Frames(1);
-            }
+            Scene.Until(done);
             Assert.True(done());
         }
 

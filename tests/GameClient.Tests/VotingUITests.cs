@@ -107,12 +107,7 @@ namespace GameClient.Tests
         /// </summary>
         private static VoitingItemUI[] Rows(VotingUI voting, int count)
         {
-            var deadline = System.DateTime.Now.AddSeconds(5);
-            while (voting.GetComponentsInChildren<VoitingItemUI>().Length != count && System.DateTime.Now < deadline)
-            {
-                Scene.Frames(1);
-                System.Threading.Thread.Sleep(20);
-            }
+            Scene.Until(() => voting.GetComponentsInChildren<VoitingItemUI>().Length == count);
             return voting.GetComponentsInChildren<VoitingItemUI>();
         }
     }
