@@ -142,8 +142,9 @@ internal class MainObjectScript : MonoBehaviour
     {
         UpdateAlerts();
         UpdateLoginViews();
-        UpdateDialogView();
         UpdateLocationObjects();
+        // After the location, whose view would otherwise cover a node that came with it.
+        UpdateDialogView();
         Hits.UpdateHitList();
     }
 

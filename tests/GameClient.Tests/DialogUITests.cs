@@ -140,10 +140,14 @@ namespace GameClient.Tests
                 server.ConnectAppClient();
                 var npc = new Agent { Name = "Кира", Corporation = new Corporation { Name = "Астра" } };
                 server.Answer(CommandEnum.SelectDialogPhrase, CommandEnum.GetDialog, new DialogNode { NodeName = "A2", Phrases = { "Bye" }, CurrentNodeTextId = { "Bye" }, NPC = npc });
+                // The first node comes right behind the docked character: both land before one frame.
+                server.Send(CommandEnum.CharSelection, Newtonsoft.Json.JsonConvert.SerializeObject(new Character { Name = "Орион", InStation = true, CurrentShip = new Ship { CharacterName = "Орион", ShipType = "Shuttle" } }));
                 server.Send(CommandEnum.GetDialog, Newtonsoft.Json.JsonConvert.SerializeObject(new DialogNode { NodeName = "A1", Phrases = { "AskWork", "Bye" }, CurrentNodeTextId = { "Greeting" }, NPC = npc }));
+                Assert.True(System.Threading.SpinWait.SpinUntil(() => MainObjectScript.IsNeedDialogUpdate && MainObjectScript.ReloadLocation, 3000));
 
                 var phrases = Phrases(view, "Есть ли для меня работа?", "До встречи.");
                 Assert.Same(view, ViewGlobalController.CurrentView);
+                Assert.Equal("Приветствую, пилот. Чем могу помочь?", Scene.Get<Text>(view, "_npcPhraseText").text);
                 phrases[0].onClick.Invoke();
 
                 Assert.Equal("0", server.Next(CommandEnum.SelectDialogPhrase));
