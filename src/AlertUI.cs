@@ -185,6 +185,10 @@ class AlertUI : BaseUIViewLogic, IAlertUI
         {
             _alertData.SecondButtonAction.Invoke();
         }
+        else if (_alertData.AlertType == AlertType.AlertTextYesCancel && _alertData.ActionWithTextForSecondButton != null)
+        {
+            _alertData.ActionWithTextForSecondButton.Invoke(_textInputField.text);
+        }
     }
 }
 

@@ -37,9 +37,11 @@ public class ContactUI : MonoBehaviour
             Debug.Log("EquipmentLevelImage is not set.");
             enabled = false;
         }
-        // Init runs even when a check above failed, so a missing SlotButton or EquipmentLevelImage
-        // throws here.
-        Init();
+        // Init runs only when every check above passed.
+        if (enabled)
+        {
+            Init();
+        }
     }
 
     private void Init()

@@ -116,14 +116,16 @@ internal class DroneLogic : BasicSpaceObject
     {
         // Z is fixed at 3 here and in Update, so the drone always draws at the same depth.
         transform.position = new Vector3(CurrentX, CurrentY, 3);
+        ModulesLineRendererList = new List<LineRenderer>();
         foreach (GameObject externalEquipment in ExternalEquipments)
         {
-            // The list is reassigned on each pass, so after the loop it holds only the line
-            // renderers of the last entry in ExternalEquipments.
-            ModulesLineRendererList = externalEquipment.GetComponentsInChildren<LineRenderer>().ToList();
-            if (ModulesLineRendererList != null)
+            // Each entry's line renderers are added in turn, so with one a turret the beam at
+            // index i is that of ExternalEquipments[i].
+            List<LineRenderer> lineRenderers = externalEquipment.GetComponentsInChildren<LineRenderer>().ToList();
+            ModulesLineRendererList.AddRange(lineRenderers);
+            if (lineRenderers != null)
             {
-                foreach (LineRenderer item in ModulesLineRendererList)
+                foreach (LineRenderer item in lineRenderers)
                 {
                     item.material = new Material(Shader.Find("Scifi/Additive Glow"));
                 }
@@ -233,12 +235,14 @@ internal class DroneLogic : BasicSpaceObject
                 ModuleWorkUpdate();
             }
             // On zero armor the drone leaves the data model, the drone list view is flagged for
-            // refresh and the current target is cleared, even when it pointed at another object.
+            // refresh and the current target is cleared when it pointed at this drone.
             if (ThisDrone.CurrentArmor <= 0)
             {
                 MainDataModel.Drones.Remove(ThisDrone);
                 ViewGlobalController.DroneControllerView.NeedUpdate = true;
-                MainDataModel.CurrentSelectedTarget = null;
+                if (MainDataModel.CurrentSelectedTarget != null && MainDataModel.CurrentSelectedTarget.TargetType == SpaceObjectType.Drone
+                    && MainDataModel.CurrentSelectedTarget.CharacterName == this.ThisDrone.CharacterName && MainDataModel.CurrentSelectedTarget.ShipName == this.ThisDrone.ShipName)
+                    MainDataModel.CurrentSelectedTarget = null;
                 Destroy(base.gameObject);
             }
         }

@@ -53,8 +53,8 @@ public class Hits
 	}
 
 	/// <summary>
-	/// Shows at most one queued hit per call, always the head of the queue. If no pooled text is
-	/// inactive or the head point is behind the camera, the queue is left unchanged.
+	/// Shows at most one queued hit per call, always the head of the queue. A head point behind
+	/// the camera is dropped unshown; if no pooled text is inactive, the queue is left unchanged.
 	/// </summary>
 	public static void UpdateHitList()
 	{
@@ -71,7 +71,12 @@ public class Hits
 				}
 			}
 
-			if (freeIndex == -1 || IsBehind(CurrentNewHitsList[0].Position))
+			if (IsBehind(CurrentNewHitsList[0].Position))
+			{
+				CurrentNewHitsList.RemoveAt(positionInList);
+				return;
+			}
+			if (freeIndex == -1)
 			{
 				return;
 			}

@@ -135,6 +135,8 @@ public class TargetUI : MonoBehaviour
             if (NeedUpdateTarget && NeedUpdateTargetNumber == CurrentTargetNumber)
             {
                 NeedUpdateTarget = false;
+                // Only a ship target keeps a ship, so its bars do not show for a target after it.
+                _targetShip = null;
                 if (MainDataModel.CurrentSelectedTarget != null)
                 {
                     switch (MainDataModel.CurrentSelectedTarget.TargetType)

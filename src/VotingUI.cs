@@ -73,12 +73,11 @@ class VotingUI : BaseUIViewLogic, IAlertUI
             var voiting = _voiting.FirstOrDefault(v => v.Text == text);
             if (voiting == null)
             {
-                // A malformed first entry stops the whole loop, so later entries are not shown
-                // either.
+                // A malformed first entry is skipped; the entries after it are still shown.
                 if (strs.Count() != 3)
                 {
                     Debug.LogError("wrong voting text");
-                    break;
+                    continue;
                 }
 
                 var spriteType = SpriteTypeEnum.FastIcon;
@@ -89,7 +88,7 @@ class VotingUI : BaseUIViewLogic, IAlertUI
                 catch
                 {
                     Debug.LogError("not found icon for voting");
-                    break;
+                    continue;
                 }
 
                 voiting = new Voiting()
@@ -174,8 +173,8 @@ class VotingUI : BaseUIViewLogic, IAlertUI
         voitingItemUI.CurrentText.text = _voiting[index].Text;
         SpriteHelper.LoadPicture(_voiting[index].SpriteType, _voiting[index].SpriteName, voitingItemUI.LogoImage);
 
-        // A listener is added each time the item is filled, so reused items can carry several
-        // handlers.
+        // The listeners of an earlier fill go first, so a reused item sends only its own vote.
+        voitingItemUI.ItemButton.onClick.RemoveAllListeners();
         voitingItemUI.ItemButton.onClick.AddListener(() =>
         {
             Click(index);

@@ -124,9 +124,16 @@ namespace netAPP
                     CommandEnum cmd = (CommandEnum)StreamReader[0];
                     //следующие 4 байта (0 - 3) в бинарном массиве описывают длинну данных
                     int size = input.Read(StreamReader, 0, 4);
-                    if (size != 4)
+                    // The 4 bytes may come in more than one read: each read goes on after the
+                    // bytes already read.
+                    while (size != 4)
                     {
-                        input.Read(StreamReader, 1, 1);
+                        int chunk = input.Read(StreamReader, size, 4 - size);
+                        if (chunk <= 0)
+                        {
+                            throw new IOException("Connection closed while reading message.");
+                        }
+                        size += chunk;
                     }
                     // The length is read with BitConverter, as _send writes it, so both ends must
                     // use the same byte order. It counts bytes, not characters: the JSON "ok" with
@@ -538,7 +545,9 @@ namespace netAPP
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
                                 item => (item.CharacterName == t[0]) && (item.ShipName == t[1]));
-                            badShip.Move.IsWarping = true;
+                            // A ship that this client does not hold has nothing to move.
+                            if (badShip != null)
+                                badShip.Move.IsWarping = true;
                         }
                         if (MainController.Route.Count > 0)
                             MainController.Route = PathFinderHelper.GetNewRoute(MainController.Route[MainController.Route.Count - 1]);
@@ -556,7 +565,8 @@ namespace netAPP
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
                                 item => (item.CharacterName == t1[0]) && (item.ShipName == t1[1]));
-                            badShip.Move.IsWarping = true;
+                            if (badShip != null)
+                                badShip.Move.IsWarping = true;
                         }
                         break;
 
@@ -571,7 +581,8 @@ namespace netAPP
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
                                 item => (item.CharacterName == t2[0]) && (item.ShipName == t2[1]));
-                            badShip.Move.IsWarping = true;
+                            if (badShip != null)
+                                badShip.Move.IsWarping = true;
                         }
                         break;
 

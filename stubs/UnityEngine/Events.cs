@@ -23,6 +23,11 @@ namespace UnityEngine.Events
             _listeners.Add(call);
         }
 
+        public void RemoveAllListeners()
+        {
+            _listeners.Clear();
+        }
+
         // Calls each listener in the order added.
         public void Invoke()
         {

@@ -75,9 +75,9 @@ namespace GameClient.Tests
         }
 
         /// <summary>
-        /// Sends a frame to the client.
+        /// Sends a frame to the client; split sends the length in two parts, 50 ms apart.
         /// </summary>
-        internal void Send(CommandEnum command, string json)
+        internal void Send(CommandEnum command, string json, bool split = false)
         {
             _connected.WaitOne(3000);
             var payload = Encoding.Unicode.GetBytes(json);
@@ -85,7 +85,13 @@ namespace GameClient.Tests
             lock (_listener)
             {
                 stream.WriteByte((byte)command);
-                stream.Write(BitConverter.GetBytes(payload.Length), 0, 4);
+                var length = BitConverter.GetBytes(payload.Length);
+                stream.Write(length, 0, split ? 2 : 4);
+                if (split)
+                {
+                    Thread.Sleep(50);
+                    stream.Write(length, 2, 2);
+                }
                 stream.Write(payload, 0, payload.Length);
             }
         }

@@ -180,10 +180,12 @@ namespace GameClient.Tests
             app.Send(CommandEnum.GetContactList, Json(new[] { new Contact { CharacterName = "Вега" }, new Contact { CharacterName = "Орион" } }));
             app.Send(CommandEnum.UpdateDrone, Json(new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2, X = 2.5, Y = -1, CurrentArmor = 40 }));
             app.Send(CommandEnum.RemoveDrone, Json(new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2 }));
+            // The client now waits for a frame, whose length comes in two reads.
+            Scene.Until(() => drone.CharacterName.EndsWith("#remove_#"));
             app.Send(CommandEnum.AddOrUpdateContainer, Json(new Container
             {
                 Id = 201, IsNewObject = true, CharacterName = "Вега", ItemsForLoot = new List<CommonItem> { new CommonItem { ItemName = "Ore1", Count = 4 } }
-            }));
+            }), true);
             Scene.Until(() => MainDataModel.Containers.Single().ItemsForLoot != null);
 
             Assert.Equal(new[] { "Вега", "Орион" }, MainDataModel.Contacts.Select(c => c.CharacterName));

@@ -97,9 +97,8 @@ namespace GameClient.Tests
             drone.ShipRenderer = Scene.Object("Renderer", drone.transform);
             drone.ShipText = Scene.Add<TextMesh>("Name", drone.transform).gameObject;
             drone.ShieldRenderer = Scene.Object("Shield", drone.transform);
-            var turret = Scene.Object("Turret", drone.transform);
-            Scene.Add<LineRenderer>("Beam", turret.transform);
-            drone.ExternalEquipments = new List<GameObject> { turret };
+            drone.ExternalEquipments = new List<GameObject> { Scene.Object("Turret", drone.transform), Scene.Object("Turret", drone.transform) };
+            drone.ExternalEquipments.ForEach(turret => Scene.Add<LineRenderer>("Beam", turret.transform));
             drone.DriveJetList = new List<ParticleSystem> { Scene.Add<ParticleSystem>("Jet", drone.transform) };
             drone.ShipThrusters = new List<Thruster> { Scene.Add<Thruster>("Thruster", drone.transform) };
             return drone;
@@ -260,6 +259,7 @@ namespace GameClient.Tests
             Begin();
             Hits.AddNewHit(new Vector3(1, 2, 0), 25, Color.red, 30, 1f);
             Hits.AddNewHit(new Vector3(1, 2, -20), 7, Color.red, 30, 1f);
+            Hits.AddNewHit(new Vector3(1, 2, 0), 9, Color.red, 30, 1f);
             Scene.Frames(2);
 
             var shown = Hits.Sample.Single(h => h.isActiveAndEnabled);
@@ -268,11 +268,12 @@ namespace GameClient.Tests
             Assert.Equal(new Vector2(shown.getText.preferredWidth, shown.getText.preferredHeight), shown.getTransform.sizeDelta);
             Assert.Equal(new Vector3(1, 2, 0), shown.transform.position);
             Assert.InRange(shown.getText.color.a, 0.1f, 0.9f);
-            // The point behind the camera waits at the head of the queue.
-            Assert.Single(Hits.CurrentNewHitsList);
+            // The point behind the camera leaves the queue unshown; the hit after it shows next.
+            Assert.Equal(9, Hits.CurrentNewHitsList.Single().Damage);
+            Scene.Frames(1);
+            Assert.Empty(Hits.CurrentNewHitsList);
             Scene.Frames(10);
             Assert.DoesNotContain(Hits.Sample, h => h.isActiveAndEnabled);
-            Assert.Single(Hits.CurrentNewHitsList);
         }
 
         [Fact]
@@ -283,13 +284,14 @@ namespace GameClient.Tests
             laser.IsActiveNow = true;
             laser.LastUpdate = DateTime.Now.AddSeconds(-4);
             laser.Target = new Target(SpaceObjectType.MobShip, "Enemy", "EnemyShip", string.Empty, 0);
-            var drone = new Drone { ShipId = 7, CharacterName = "Pilot", ShipName = "Shuttle", X = 1, CurrentArmor = 50, CurrentShield = 10, UserShipEquipment = { laser } };
-            MainDataModel.Drones.Add(drone);
+            var drone = new Drone { ShipId = 7, CharacterName = "Pilot", ShipName = "Shuttle", X = 1, CurrentArmor = 50, CurrentShield = 10, UserShipEquipment = { laser, laser } };
+            var other = new Drone { Id = 3, CharacterName = "Other", ShipName = "Probe", CurrentArmor = 50 };
+            MainDataModel.Drones.AddRange(new[] { drone, other });
             Begin();
             Scene.Frames(2);
 
             // The drone stands at its data's place until the server sends it a course.
-            var droneObject = Object<DroneLogic>(d => true);
+            var droneObject = Object<DroneLogic>(d => d.ThisDrone == drone);
             Assert.Equal(new Vector3(1, 0, 3), droneObject.transform.position);
             Send(CommandEnum.Move, new SetNewDest { ObjectType = SpaceObjectType.Drone, Character = "0", ObjectId = 7, X = 2 }, () => droneObject.transform.position.x > 1);
             Assert.Equal(270f, droneObject.ShipRenderer.transform.rotation.eulerAngles.z, 1);
@@ -299,6 +301,7 @@ namespace GameClient.Tests
             var beam = droneObject.ModulesLineRendererList[0];
             Assert.Equal(2, beam.positionCount);
             Assert.Equal(new Vector3(3, 4, beam.transform.position.z), beam.GetPosition(1));
+            Assert.Equal(new[] { 2, 2 }, droneObject.ExternalEquipments.Select(t => t.GetComponentInChildren<LineRenderer>().positionCount));
 
             Click(droneObject);
             Assert.Equal(ColorHelper.SelectObjectColor, droneObject.FrameSprite.GetComponent<SpriteRenderer>().color);
@@ -313,6 +316,10 @@ namespace GameClient.Tests
             Assert.False(droneObject.ShipThrusters[0].gameObject.activeSelf);
             Assert.False(droneObject.ShieldRenderer.activeSelf);
 
+            // Another drone's end leaves the target; this drone's end clears it.
+            other.CurrentArmor = 0;
+            Scene.Frames(1);
+            Assert.NotNull(MainDataModel.CurrentSelectedTarget);
             drone.CurrentArmor = 0;
             Scene.Frames(1);
             Assert.Empty(MainDataModel.Drones);
@@ -418,6 +425,7 @@ namespace GameClient.Tests
         public void TargetPanelShowsTheTargetSelectsItsObjectAndClearsItOnceGone()
         {
             MainDataModel.Ships.Add(_enemy);
+            MainDataModel.Asteroids.Add(new Asteroid { Id = 8, X = -2, Y = 1 });
             MainDataModel.CurrentStation = new Station { StationName = "Альфа", X = -5, Y = 0 };
             FunctionPanel();
             var target = TargetPanel();
@@ -439,6 +447,13 @@ namespace GameClient.Tests
             Assert.Equal(ColorHelper.TargetColor, frame.color);
             target.TargetClick();
             Assert.Same(enemyObject, MainPlayerController.CurrentSelectedSpaceObject);
+
+            // An asteroid after the ship shows no bars.
+            Click(Object<AsteroidLogic>(a => true));
+            Press(2);
+            Assert.False(target.ArmorProgressBar.gameObject.activeSelf || target.ShieldProgressBar.gameObject.activeSelf);
+            Click(enemyObject);
+            Press(2);
 
             _enemy.CharacterName += "#remove_#";
             Scene.Frames(2);
@@ -584,6 +599,8 @@ namespace GameClient.Tests
             ViewGlobalController.InSpaceView = hud;
             var inSpaceUI = Scene.Get<GameObject>(hud, "InSpaceUI");
             var names = new[] { "Pilot", "Shuttle" };
+            // A jump of a ship that this client does not hold changes nothing.
+            _server.Send(CommandEnum.Jump, JsonConvert.SerializeObject(new[] { "Enemy", "EnemyShip" }));
             _server.Send(CommandEnum.Move, JsonConvert.SerializeObject(new SetNewDest { ObjectType = SpaceObjectType.PlayerShip, Character = "Pilot", X = 2 }));
             Send(CommandEnum.Jump, names, () => !inSpaceUI.activeSelf);
             Assert.False(ViewGlobalController.FastPanelView.gameObject.activeSelf);
