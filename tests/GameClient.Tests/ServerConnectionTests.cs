@@ -170,6 +170,9 @@ namespace GameClient.Tests
         [Fact]
         public void HandlersReplaceAListUpdateInPlaceMarkRemovalAndReplaceTheContainer()
         {
+            // A send that fails, here before any connect, leaves the later sends going.
+            new netAPP.AppServerClient().send(CommandEnum.Time, null);
+            System.Threading.Thread.Sleep(100);
             var app = NewServer();
             app.ConnectAppClient();
             var drone = new Drone { Id = 1, ShipId = 7, IdOfDroneForCurrentShip = 2, CharacterName = "Вега" };
