@@ -119,8 +119,8 @@ internal class DroneLogic : BasicSpaceObject
         ModulesLineRendererList = new List<LineRenderer>();
         foreach (GameObject externalEquipment in ExternalEquipments)
         {
-            // Each entry's line renderers are added in turn, so with one a turret the beam at
-            // index i is that of ExternalEquipments[i].
+            // Each entry's line renderers are added in turn, so with one renderer per turret the
+            // beam at index i is that of ExternalEquipments[i].
             List<LineRenderer> lineRenderers = externalEquipment.GetComponentsInChildren<LineRenderer>().ToList();
             ModulesLineRendererList.AddRange(lineRenderers);
             if (lineRenderers != null)
@@ -242,7 +242,9 @@ internal class DroneLogic : BasicSpaceObject
                 ViewGlobalController.DroneControllerView.NeedUpdate = true;
                 if (MainDataModel.CurrentSelectedTarget != null && MainDataModel.CurrentSelectedTarget.TargetType == SpaceObjectType.Drone
                     && MainDataModel.CurrentSelectedTarget.CharacterName == this.ThisDrone.CharacterName && MainDataModel.CurrentSelectedTarget.ShipName == this.ThisDrone.ShipName)
+                {
                     MainDataModel.CurrentSelectedTarget = null;
+                }
                 Destroy(base.gameObject);
             }
         }

@@ -73,7 +73,7 @@ class VotingUI : BaseUIViewLogic, IAlertUI
             var voiting = _voiting.FirstOrDefault(v => v.Text == text);
             if (voiting == null)
             {
-                // A malformed first entry is skipped; the entries after it are still shown.
+                // A malformed entry that would start a row is skipped; later entries still show.
                 if (strs.Count() != 3)
                 {
                     Debug.LogError("wrong voting text");
