@@ -240,8 +240,7 @@ internal class DroneLogic : BasicSpaceObject
             {
                 MainDataModel.Drones.Remove(ThisDrone);
                 ViewGlobalController.DroneControllerView.NeedUpdate = true;
-                if (MainDataModel.CurrentSelectedTarget != null && MainDataModel.CurrentSelectedTarget.TargetType == SpaceObjectType.Drone
-                    && MainDataModel.CurrentSelectedTarget.CharacterName == this.ThisDrone.CharacterName && MainDataModel.CurrentSelectedTarget.ShipName == this.ThisDrone.ShipName)
+                if (IsTarget(MainDataModel.CurrentSelectedTarget))
                 {
                     MainDataModel.CurrentSelectedTarget = null;
                 }
@@ -371,6 +370,12 @@ internal class DroneLogic : BasicSpaceObject
         {
             FunctionTypeEnum.Unselect,
         };
+    }
+
+    internal override bool IsTarget(Target target)
+    {
+        return target != null && target.TargetType == SpaceObjectType.Drone
+            && target.CharacterName == ThisDrone.CharacterName && target.ShipName == ThisDrone.ShipName;
     }
 
     /// <summary>
