@@ -50,8 +50,8 @@ namespace netAPP
         /// payload length read() accepts. The length header and the payload are both read from
         /// offset 0, so the payload overwrites the header bytes once the length has been taken.
         /// </summary>
-        private byte[] StreamReader = new byte[10000000];
-        private byte[] StreamWriter;
+        private byte[] ReadBuffer = new byte[10000000];
+        private byte[] WriteBuffer;
 
         public bool Connected
         {
@@ -120,15 +120,15 @@ namespace netAPP
                         connect();
                     }
                     //первый байт определяет комманду
-                    input.Read(StreamReader, 0, 1);
-                    CommandEnum cmd = (CommandEnum)StreamReader[0];
+                    input.Read(ReadBuffer, 0, 1);
+                    CommandEnum cmd = (CommandEnum)ReadBuffer[0];
                     //следующие 4 байта (0 - 3) в бинарном массиве описывают длинну данных
-                    int size = input.Read(StreamReader, 0, 4);
+                    int size = input.Read(ReadBuffer, 0, 4);
                     // The 4 bytes may come in more than one read: each read goes on after the
                     // bytes already read.
                     while (size != 4)
                     {
-                        int chunk = input.Read(StreamReader, size, 4 - size);
+                        int chunk = input.Read(ReadBuffer, size, 4 - size);
                         if (chunk <= 0)
                         {
                             throw new IOException("Connection closed while reading message.");
@@ -138,11 +138,11 @@ namespace netAPP
                     // The length is read with BitConverter, as _send writes it, so both ends must
                     // use the same byte order. It counts bytes, not characters: the JSON "ok" with
                     // its quotes is 4 UTF-16 characters, so the length is 8.
-                    int length = BitConverter.ToInt32(StreamReader, 0);
+                    int length = BitConverter.ToInt32(ReadBuffer, 0);
                     // A negative length or one larger than the buffer is rejected. The exception
                     // ends the read loop, and no further messages are read until start() runs
                     // again.
-                    if (length < 0 || length > StreamReader.Length)
+                    if (length < 0 || length > ReadBuffer.Length)
                     {
                         throw new IOException("Invalid message length: " + length);
                     }
@@ -152,7 +152,7 @@ namespace netAPP
                     while (recived != length)
                     {
                         left = length - recived;
-                        int chunk = input.Read(StreamReader, recived, left);
+                        int chunk = input.Read(ReadBuffer, recived, left);
                         // A read that returns 0 bytes means the peer closed the stream. Without
                         // this check the loop would spin forever on a closed socket.
                         if (chunk <= 0)
@@ -169,7 +169,7 @@ namespace netAPP
                     }
                     // Must be the same encoding _send uses (Encoding.Unicode, UTF-16). A mismatch
                     // would produce garbled JSON in every handler.
-                    string data = Encoding.Unicode.GetString(StreamReader, 0, length);
+                    string data = Encoding.Unicode.GetString(ReadBuffer, 0, length);
 
                     // Handlers run on this reader thread, one message at a time. A slow handler
                     // holds up all the messages behind it.
@@ -218,11 +218,11 @@ namespace netAPP
                     output.WriteByte((byte)data.cmd);
                     //сериализованные в json данные становятся байт-массивом и записываются в поток
                     string serilizedata = JsonConvert.SerializeObject(data.data);
-                    StreamWriter = Encoding.Unicode.GetBytes(serilizedata);
+                    WriteBuffer = Encoding.Unicode.GetBytes(serilizedata);
                     // Writes the byte count of the encoded payload, not the string length. For
                     // example, 10 JSON characters are sent as a length of 20.
-                    output.Write(BitConverter.GetBytes(StreamWriter.Length), 0, 4);
-                    output.Write(StreamWriter, 0, StreamWriter.Length);
+                    output.Write(BitConverter.GetBytes(WriteBuffer.Length), 0, 4);
+                    output.Write(WriteBuffer, 0, WriteBuffer.Length);
                     output.Flush();
                 }
                 finally
@@ -247,7 +247,7 @@ namespace netAPP
             Thread.Sleep(10);
             ServerTime.SendRequest();
             Thread.Sleep(250);
-            if (MainDataModel.Login.Name!=string.Empty && MainDataModel.Login.Name != string.Empty)
+            if (MainDataModel.Login.Name != string.Empty)
             {
                 send(CommandEnum.Login, MainDataModel.Login);
             }
@@ -297,7 +297,7 @@ namespace netAPP
                             ViewGlobalController.EquipmentView.NeedUpdate = true;
                             MainObjectScript.CreatePlayerShip = true;
                             if (MainController.Route.Count > 0)
-                                MainController.Route = MainController.Route = PathFinderHelper.GetNewRoute(MainController.Route[MainController.Route.Count - 1]);
+                                MainController.Route = PathFinderHelper.GetNewRoute(MainController.Route[MainController.Route.Count - 1]);
                         }
                         // Inside a station the hangar plays its after-login sequence and the
                         // neighbouring platform labels are set. In space, only the platform
@@ -375,7 +375,7 @@ namespace netAPP
                         if (LifeSavingUIViewLogic.TimeOfLifeSaving < 0)
                             LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)LifeSavingUIViewLogic.TimeOfLifeSaving;
                         else
-                            LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks())/10000000);
+                            LifeSavingUIViewLogic.LifeSavingTimerPlus = (int)((LifeSavingUIViewLogic.TimeOfLifeSaving - MainController.GetCurrentTimeTicks()) / TimeSpan.TicksPerSecond);
                         break;
 
                     case CommandEnum.GetRating:
@@ -443,14 +443,14 @@ namespace netAPP
                         break;
 
                     case CommandEnum.Version:
-                        string serVer = JsonConvert.DeserializeObject<string>(data);
-                        if (SqlAdapter.DataSource.ServerVersion != serVer)
+                        string serverVersion = JsonConvert.DeserializeObject<string>(data);
+                        if (SqlAdapter.DataSource.ServerVersion != serverVersion)
                         {
                             MainController.IsValidVersion = false;
                             MainController.AlertList.Add(new AlertData()
                             {
                                 Title = "Устаревшая версия клиента",
-                                Text = "Необходимо обновить версию клиента до " + serVer + ".",
+                                Text = "Необходимо обновить версию клиента до " + serverVersion + ".",
                                 FirstButtonAction = MainObjectScript.Exit
                             });
                         }
@@ -535,8 +535,8 @@ namespace netAPP
                         break;
 
                     case CommandEnum.JumpS:
-                        List<string> t = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t[0])
+                        List<string> jumpS = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jumpS[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump4_NewJump;
@@ -544,7 +544,7 @@ namespace netAPP
                         else
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
-                                item => (item.CharacterName == t[0]) && (item.ShipName == t[1]));
+                                item => (item.CharacterName == jumpS[0]) && (item.ShipName == jumpS[1]));
                             // A ship that this client does not hold has nothing to move.
                             if (badShip != null)
                                 badShip.Move.IsWarping = true;
@@ -554,8 +554,8 @@ namespace netAPP
                         break;
 
                     case CommandEnum.Jump:
-                        List<string> t1 = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t1[0])
+                        List<string> jump = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jump[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump1_Start;
@@ -564,15 +564,15 @@ namespace netAPP
                         else
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
-                                item => (item.CharacterName == t1[0]) && (item.ShipName == t1[1]));
+                                item => (item.CharacterName == jump[0]) && (item.ShipName == jump[1]));
                             if (badShip != null)
                                 badShip.Move.IsWarping = true;
                         }
                         break;
 
                     case CommandEnum.JumpExit:
-                        List<string> t2 = JsonConvert.DeserializeObject<List<string>>(data);
-                        if (MainDataModel.CurrentCharacter.Name == t2[0])
+                        List<string> jumpExit = JsonConvert.DeserializeObject<List<string>>(data);
+                        if (MainDataModel.CurrentCharacter.Name == jumpExit[0])
                         {
                             MainDataModel.PlayerShip.Move.NewDest.IsWarping = true;
                             MainDataModel.PlayerShip.Move.WarpingState = WarpingState.Jump7_StartExit;
@@ -580,7 +580,7 @@ namespace netAPP
                         else
                         {
                             ShipBasic badShip = MainDataModel.Ships.FirstOrDefault(
-                                item => (item.CharacterName == t2[0]) && (item.ShipName == t2[1]));
+                                item => (item.CharacterName == jumpExit[0]) && (item.ShipName == jumpExit[1]));
                             if (badShip != null)
                                 badShip.Move.IsWarping = true;
                         }
@@ -786,7 +786,6 @@ namespace netAPP
                             ViewGlobalController.EquipmentView.NeedUpdate = true;
                             MainObjectScript.CreatePlayerShip = true;
                             UnityEngine.Debug.Log("update ship");
-                            ShipBasic myShip = MainDataModel.Ships.FirstOrDefault(item => item.CharacterName == undockChar.Name);
                             MainDataModel.CurrentCharacter.InStation = undockChar.InStation;
                             MainDataModel.PlayerShip.InStation = MainDataModel.CurrentCharacter.InStation;
                             MainObjectScript.IsUndocking = true;
@@ -917,11 +916,11 @@ namespace netAPP
                         break;
 
                     case CommandEnum.GetPassengersOnShip:
-                        List<SqlAdapter.Passenger> houseBoys = JsonConvert.DeserializeObject<List<SqlAdapter.Passenger>>(data);
+                        List<SqlAdapter.Passenger> passengers = JsonConvert.DeserializeObject<List<SqlAdapter.Passenger>>(data);
                         // Passengers are split by InCapsule: false goes to the cabin list, true to
                         // the cargo capsule list.
-                        MainDataModel.PassengersOnCabin = houseBoys.Where(p => p.InCapsule == false).ToList();
-                        MainDataModel.PassengersOnCapsulesOnCargo = houseBoys.Where(p => p.InCapsule == true).ToList();
+                        MainDataModel.PassengersOnCabin = passengers.Where(p => p.InCapsule == false).ToList();
+                        MainDataModel.PassengersOnCapsulesOnCargo = passengers.Where(p => p.InCapsule == true).ToList();
                         break;
 
                     case CommandEnum.GaloMarketGetItem:
