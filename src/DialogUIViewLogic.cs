@@ -111,17 +111,17 @@ internal class DialogUIViewLogic : BaseUIViewLogic
 
     private void SetDialogItemData(int index, GameObject listUIItem)
     {
-        var removeButton = listUIItem.GetComponentInChildren<Button>();
-        if (removeButton == null)
+        var dialogItemButton = listUIItem.GetComponentInChildren<Button>();
+        if (dialogItemButton == null)
         {
             Debug.LogError("dialogItemButton not found");
             return;
         }
 
-        removeButton.GetComponentInChildren<Text>().text = TextHelper.GetDialogTextById(MainDataModel.CurrentDialog.Phrases[index]);
+        dialogItemButton.GetComponentInChildren<Text>().text = TextHelper.GetDialogTextById(MainDataModel.CurrentDialog.Phrases[index]);
         // Sends the phrase's index, not its text id; the server resolves it against the current
         // node.
-        removeButton.onClick.AddListener(() => PhraseSelect(index));
+        dialogItemButton.onClick.AddListener(() => PhraseSelect(index));
     }
 
     private void ClearNpcBlock()
@@ -151,7 +151,7 @@ internal class DialogUIViewLogic : BaseUIViewLogic
 
     private void SetNpc()
     {
-        var mission = MainDataModel.CurrentDialog.CurrentMission != null ? MainDataModel.CurrentDialog.CurrentMission : null;
+        var mission = MainDataModel.CurrentDialog.CurrentMission;
         // With no node texts the NPC block shows the mission summary instead, which requires a
         // mission.
         if (MainDataModel.CurrentDialog.CurrentNodeTextId.Count == 0)

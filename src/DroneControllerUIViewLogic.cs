@@ -146,10 +146,10 @@ internal class DroneControllerUIViewLogic : BaseUIViewLogic
             }
         }
         //проверяем можно ли обратно в трюм положить дрона.
-        var rez = StaticValues.GetEmptyCargoSpace(MainDataModel.PlayerShip.UserShipEquipment, curCount, curItemVolume);
+        var emptyCargoSpace = StaticValues.GetEmptyCargoSpace(MainDataModel.PlayerShip.UserShipEquipment, curCount, curItemVolume);
         // Recall is requested only if the drone's volume fits in the free cargo space; otherwise
         // the drone keeps working.
-        if (rez >= _userDrones[index].DroneItem.Volume)
+        if (emptyCargoSpace >= _userDrones[index].DroneItem.Volume)
         {
             MainController.AppServerClient.send(CommandEnum.DroneToCargo, _userDrones[index]);
         }

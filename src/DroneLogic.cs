@@ -189,7 +189,7 @@ internal class DroneLogic : BasicSpaceObject
                 {
                     item.SetVertexCount(0);
                 }
-                nextTime = Time.time + (float)this.pauseTime;
+                nextTime = Time.time + pauseTime;
             }
 
             ShipMoveUpdate(this.ThisDrone);

@@ -474,8 +474,8 @@ internal class FastPanelUIViewLogic : BaseUIViewLogic
                 OpenDroneControllerView();
                 break;
             case FunctionTypeEnum.ConnectWithTerminal_TEst:
-                ShipEquipment proba = new ShipEquipment();
-                MainController.AppServerClient.send(CommandEnum.ModuleOn, proba);
+                ShipEquipment testEquipment = new ShipEquipment();
+                MainController.AppServerClient.send(CommandEnum.ModuleOn, testEquipment);
                 ViewGlobalController.FunctionPanelView.NeedUpdate = true;
                 break;
             default:

@@ -60,7 +60,6 @@ public class Hits
 	{
 		if (CurrentNewHitsList.Count > 0)
 		{
-			var positionInList = 0;
 			var freeIndex = -1;
 			for (var i = 0; i < sample.Length; i++)
 			{
@@ -73,7 +72,7 @@ public class Hits
 
 			if (IsBehind(CurrentNewHitsList[0].Position))
 			{
-				CurrentNewHitsList.RemoveAt(positionInList);
+				CurrentNewHitsList.RemoveAt(0);
 				return;
 			}
 			if (freeIndex == -1)
@@ -94,7 +93,7 @@ public class Hits
 			sample[freeIndex].SetOptions(newColor, CurrentNewHitsList[0].LifeTime, CurrentNewHitsList[0].Position);
 			sample[freeIndex].gameObject.SetActive(true);
 
-			CurrentNewHitsList.RemoveAt(positionInList);
+			CurrentNewHitsList.RemoveAt(0);
 		}
 	}
 }

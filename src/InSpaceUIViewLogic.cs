@@ -193,10 +193,10 @@ class InSpaceUIViewLogic : BaseUIViewLogic
 
             // These are maximum values from the equipment and ship type, used as the bar limits;
             // the current values come from ShipCurrentValues.
-            var currentShield = StaticValues.GetMaxShield(MainDataModel.PlayerShip.UserShipEquipment);
-            var currentEnergy = StaticValues.GetMaxEnergy(MainDataModel.PlayerShip.UserShipEquipment);
-            var currentFuel = StaticValues.GetMaxFuel(MainDataModel.PlayerShip.UserShipEquipment);
-            var currentArmor = StaticValues.GetMaxArmor(MainDataModel.PlayerShip.ShipType,
+            var maxShield = StaticValues.GetMaxShield(MainDataModel.PlayerShip.UserShipEquipment);
+            var maxEnergy = StaticValues.GetMaxEnergy(MainDataModel.PlayerShip.UserShipEquipment);
+            var maxFuel = StaticValues.GetMaxFuel(MainDataModel.PlayerShip.UserShipEquipment);
+            var maxArmor = StaticValues.GetMaxArmor(MainDataModel.PlayerShip.ShipType,
                                                         MainDataModel.PlayerShip.UserShipEquipment);
 
             // During rescue or the self-destruct fade, the bars are hidden and left at their old
@@ -206,14 +206,14 @@ class InSpaceUIViewLogic : BaseUIViewLogic
 
             if (enMainBars)
             {
-                PlayerShipArmorProgressBar.SetNewValue(currentArmor, MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, false, true);
-                PlayerShipShieldProgressBar.SetNewValue(currentShield, MainDataModel.PlayerShip.ShipCurrentValues.CurrentShield, false, true);
-                PlayerShipEnergyProgressBar.SetNewValue(currentEnergy, MainDataModel.PlayerShip.ShipCurrentValues.CurrentEnergy, false, true);
-                PlayerShipFuelProgressBar.SetNewValue(currentFuel, MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, false, true);
+                PlayerShipArmorProgressBar.SetNewValue(maxArmor, MainDataModel.PlayerShip.ShipCurrentValues.CurrentArmor, false, true);
+                PlayerShipShieldProgressBar.SetNewValue(maxShield, MainDataModel.PlayerShip.ShipCurrentValues.CurrentShield, false, true);
+                PlayerShipEnergyProgressBar.SetNewValue(maxEnergy, MainDataModel.PlayerShip.ShipCurrentValues.CurrentEnergy, false, true);
+                PlayerShipFuelProgressBar.SetNewValue(maxFuel, MainDataModel.PlayerShip.ShipCurrentValues.CurrentFuel, false, true);
             }
             PlayerShipArmorProgressBar.gameObject.SetActive(enMainBars);
             // A ship whose equipment gives no shield, a maximum of 0, never shows the shield bar.
-            PlayerShipShieldProgressBar.gameObject.SetActive(currentShield > 0 && enMainBars);
+            PlayerShipShieldProgressBar.gameObject.SetActive(maxShield > 0 && enMainBars);
             PlayerShipEnergyProgressBar.gameObject.SetActive(enMainBars);
             PlayerShipFuelProgressBar.gameObject.SetActive(enMainBars);
         }

@@ -80,10 +80,10 @@ internal class NeedSkillsTabUI : TabUI
 
     private void SetListItemData(int index, GameObject listUIItem)
     {
-        var ratingItemUI = listUIItem.GetComponent<ParametersItemUI>();
-        if (ratingItemUI == null)
+        var parametersItemUI = listUIItem.GetComponent<ParametersItemUI>();
+        if (parametersItemUI == null)
         {
-            Debug.LogError("ratingItemUI not found");
+            Debug.LogError("parametersItemUI not found");
             return;
         }
 
@@ -94,11 +94,11 @@ internal class NeedSkillsTabUI : TabUI
         // The placeholder row shows its message with the check mark and no level formatting.
         if (_parametersList[index].Type == InfoParameterType.Empty)
         {
-            ratingItemUI.InitSkill(_parametersList[index].Value, true);
+            parametersItemUI.InitSkill(_parametersList[index].Value, true);
             return;
         }
         var skillValue = TextHelper.GetNeededSkillFormat(_parametersList[index].Value, _parametersList[index].Level);
-        ratingItemUI.InitSkill(skillValue, skillIsLearned);
+        parametersItemUI.InitSkill(skillValue, skillIsLearned);
     }
 
     /// <summary>

@@ -256,8 +256,8 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
             // each row adds 150. Example: 13 items give (13-1)/4 = 3 > 2, so 150*4 = 600. An empty
             // list gives (-1)/4 = 0 and so 436.
             form.sizeDelta = new Vector2(form.sizeDelta.x,
-                (_currentItemList.Count - 1) / 4 > 2
-                    ? 150 * ((_currentItemList.Count - 1) / 4 + 1)
+                (_currentItemList.Count - 1) / ItemsOnRowCount > 2
+                    ? 150 * ((_currentItemList.Count - 1) / ItemsOnRowCount + 1)
                     : 436);
 
             // n is the row index; it grows once per outer pass, that is, once per row of up to
@@ -265,7 +265,7 @@ internal class SelectItemListUI : BaseUIViewLogic, IAlertUI
             int n = 0;
             for (int i = 0; i < _currentItemList.Count;)
             {
-                for (int j = 0; j < 4 && i < _currentItemList.Count; j++, i++)
+                for (int j = 0; j < ItemsOnRowCount && i < _currentItemList.Count; j++, i++)
                 {
                     GameObject newItem = Instantiate(ItemPrefab);
                     newItem.transform.SetParent(ItemsForm.transform, true);

@@ -147,7 +147,7 @@ class VotingUI : BaseUIViewLogic, IAlertUI
 
     void StartInit()
     {
-        _scrollView.Init(SetRatingItemData, true, _listItemPrefab.gameObject, null, null);
+        _scrollView.Init(SetVotingItemData, true, _listItemPrefab.gameObject, null, null);
         _updateVoitingButton.gameObject.SetActive(false);
     }
 
@@ -160,7 +160,7 @@ class VotingUI : BaseUIViewLogic, IAlertUI
         }
     }
 
-    void SetRatingItemData(int index, GameObject listUIItem)
+    void SetVotingItemData(int index, GameObject listUIItem)
     {
         var voitingItemUI = listUIItem.GetComponent<VoitingItemUI>();
         if (voitingItemUI == null)
